@@ -22,6 +22,9 @@ public class GameManager : MonoBehaviour
     public Player[] team2Prefabs;
     public GameObject team2LineupPrefabGO;
 
+    [Header("Cartas")]
+    public CardSwapController cardSwap;
+
     void Awake()
     {
         if (Instance == null)

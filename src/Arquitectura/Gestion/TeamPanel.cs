@@ -106,6 +106,7 @@ public class TeamPanel : MonoBehaviour
         {
             defaultTeamKeysArray = new[] { "felix", "rudo", "raxo", "lupo", "leonel" };
             defaultTeamTacticType = TacticType.Balanced;
+            GameManager.Instance.LoadGameData();
 
             return;
         }

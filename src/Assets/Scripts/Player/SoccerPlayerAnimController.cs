@@ -51,21 +51,21 @@ public class SoccerPlayerAnimController : MonoBehaviour
 
             bool isForward = player.sr.flipX == player.moveVector.x < 0;
 
-            switch (player.playerState)
+            switch ((SoccerPlayer.PlayerStates)player.playerState)
             {
-                case SoccerPlayer.PlayerState.Kicking:
+                case SoccerPlayer.PlayerStates.NoMove:
                     cAnim.PlayAnimation("Idle");
                     break;
                 
-                case SoccerPlayer.PlayerState.Tackle:
+                case SoccerPlayer.PlayerStates.Tackle:
                     cAnim.PlayAnimation("Tackle");
                     break;
                 
-                case SoccerPlayer.PlayerState.Stunned:
+                case SoccerPlayer.PlayerStates.Stunned:
                     cAnim.PlayAnimation("Stunned");
                     break;
                 
-                case SoccerPlayer.PlayerState.Shoot:
+                case SoccerPlayer.PlayerStates.Shoot:
                     cAnim.PlayAnimation("Shoot");
                     break;
                 

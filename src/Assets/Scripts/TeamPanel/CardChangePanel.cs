@@ -148,7 +148,7 @@ public class CardChangePanel : MonoBehaviour
 
     public void ChangeCard()
     {
-        GameController.Instance.cardSwap.HandleSwap(infoA.selectedCard, infoB.selectedCard);
+        GameManager.Instance.cardSwap.HandleSwap(infoA.selectedCard, infoB.selectedCard);
         CancelChangeCard();
     }
 

@@ -21,7 +21,7 @@ public class CardSlot : MonoBehaviour
         if (droppedCard.previousSlot == this) return;
 
         droppedCard.wasDropped = true;
-        GameController.Instance.cardSwap.HandleSwap(droppedCard, currentCard);
+        GameManager.Instance.cardSwap.HandleSwap(droppedCard, currentCard);
     }
 
     public void SetCard(PlayerCard card)

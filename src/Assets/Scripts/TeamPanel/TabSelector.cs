@@ -1,6 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum TabType
+{
+    Players,
+    Formations
+}
+
 public class TabSelector : MonoBehaviour
 {
     [SerializeField] private GameObject playersTabGO;

@@ -6,6 +6,12 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+public enum CardZone
+{
+    Team,
+    Bench
+}
+
 [RequireComponent(typeof(RectTransform))]
 public class PlayerCard : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
 {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TiempoCancha : MonoBehaviour
+{
+    public bool jugando; // El partido está en juego
+}

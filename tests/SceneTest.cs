@@ -1,0 +1,40 @@
+// Each test starts from a fresh engine and its own PlayerPrefs file, with the scenes that example/ builds.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public abstract class SceneTest : IDisposable
+{
+    readonly string prefsFile = Path.Combine(Path.GetTempPath(), "caby-prefs-" + Guid.NewGuid() + ".json");
+
+    protected SceneTest()
+    {
+        Environment.SetEnvironmentVariable("CABY_PLAYERPREFS", prefsFile);
+        Host.Reset();
+        Host.ThrowExceptions = true;
+        Scenes.RegisterAll();
+    }
+
+    // Loads a scene as the start does and runs its first frame.
+    protected static void Load(string scene)
+    {
+        Host.LoadScene(scene);
+        Host.Step();
+    }
+
+    protected static void Run(params string[] commands)
+    {
+        foreach (string c in commands) Commands.Execute(c);
+    }
+
+    protected static GameObject Find(string name) => Host.FindObject(name);
+    protected static T Find<T>() where T : Component =>
+        Host.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+
+    public void Dispose()
+    {
+        Host.Reset();
+        if (File.Exists(prefsFile)) File.Delete(prefsFile);
+    }
+}
