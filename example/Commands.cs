@@ -88,6 +88,8 @@ public static class Commands
     static void Drag(Vector2 from, Vector2 to)
     {
         Host.PointerDown(from); Host.Step();
+        // A finger first crosses the drag threshold, then moves on.
+        Host.PointerMove(Vector2.MoveTowards(from, to, 12f)); Host.Step();
         for (int i = 1; i <= DragSteps; i++)
         {
             Host.PointerMove(Vector2.Lerp(from, to, i / (float)DragSteps));

@@ -1,9 +1,311 @@
-// The Game scene, built in code as its scene file would hold it.
+// The Game scene (the match), built in code as its scene file would hold it: MatchManager with both teams of
+// SoccerPlayers, goals tagged "Goal", the ball, cameras, HUD, touch controls with PlayerInput, abilities, the
+// ability banner, the charge meter, the start panel (lineups and test cards) and the game-over panel.
+using System.Linq;
+using TMPro;
+using Unity.Cinemachine;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.Playables;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    // GameManager's test teams: Team 1 by default, Team 2 always.
+    static readonly int[] GameTeam1Ids = { 1, 4, 7, 8, 12 }, GameTeam2Ids = { 2, 5, 9, 10, 13 };
+
     public static void Game()
     {
+        PlayerCharacter[] cards = Resources.Load<PlayerCardDatabase>("PlayerCardDatabase").characters;
+        var mm = new GameObject("MatchManager").AddComponent<MatchManager>();
+
+        // ---- field, goals, ball
+        Host.Set(mm, "tiempoCancha", new GameObject("Field").AddComponent<TiempoCancha>());
+        Transform goal1 = GameGoal("Team1Goal", -20f), goal2 = GameGoal("Team2Goal", 20f);
+        foreach (var (n, p, s) in new[] { ("WallTop", new Vector3(0, 1, 12.5f), new Vector3(48, 4, 1)), ("WallBottom", new Vector3(0, 1, -12.5f), new Vector3(48, 4, 1)),
+                                         ("WallLeft", new Vector3(-23.5f, 1, 0), new Vector3(1, 4, 26)), ("WallRight", new Vector3(23.5f, 1, 0), new Vector3(1, 4, 26)) })
+        {
+            var w = new GameObject(n) { layer = LayerMask.NameToLayer("Stadium") };
+            w.transform.position = p;
+            w.AddComponent<BoxCollider>().size = s;
+        }
+        var ballGo = new GameObject("Ball") { layer = LayerMask.NameToLayer("Ball") };
+        ballGo.transform.position = new Vector3(0, 0.35f, 0);
+        ballGo.AddComponent<Rigidbody>().useGravity = false;
+        var bc = ballGo.AddComponent<SphereCollider>(); bc.radius = 0.35f; bc.isTrigger = true;
+        ballGo.AddComponent<TrailRenderer>();
+        var ball = ballGo.AddComponent<TestBall>();
+        Host.Set(ball, "sprite", GameSprite("BallSprite", ballGo.transform, "ball"));
+        Host.Set(ball, "FieldMarker", GameSprite("BallMarker", null, "ball-shadow").transform);
+        Host.Set(ball, "particleSystem", Node("PowerParticles", ballGo.transform).AddComponent<ParticleSystem>());
+        Host.Set(ball, "normalColor", new Gradient());
+        Host.Set(ball, "powerColor", new Gradient());
+        ball.bounceSFX = Resources.Load<AudioClip>("bounce");
+        var goalPoint = new GameObject("GoalCameraPoint");
+        goalPoint.transform.position = goal1.position;
+
+        // ---- players: Team 1 from TeamDataHolder (MatchManager.LoadTeam) or the defaults
+        SoccerPlayer Player(string name, bool team1, int id, float x)
+        {
+            var go = new GameObject(name) { layer = LayerMask.NameToLayer("Players") };
+            go.transform.position = new Vector3(x, 1f, 0);
+            var sp = go.AddComponent<SoccerPlayer>();
+            go.GetComponent<Rigidbody>().useGravity = false;
+            go.GetComponent<SpriteRenderer>().enabled = false;
+            var sprite = GameSprite(name + " Sprite", go.transform, null);
+            sprite.transform.localPosition = Vector3.zero;
+            Host.Set(sprite.gameObject.AddComponent<SoccerPlayerAnimController>(), "player", sp);
+            sprite.gameObject.AddComponent<CustomAnimator>();
+            sp.sr = sprite;
+            sp.isTeam1 = team1;
+            sp.character = cards.First(c => c.id == id);
+            sp.particula = Node(name + " RunParticles", go.transform).AddComponent<ParticleSystem>();
+            return sp;
+        }
+        mm.Team1 = GameTeam1Ids.Select((id, i) => Player("Team1_" + (i + 1), true, id, -5f)).ToArray();
+        mm.Team2 = GameTeam2Ids.Select((id, i) => Player("Team2_" + (i + 1), false, id, 5f)).ToArray();
+
+        // ---- cameras
+        var cam = new GameObject("Main Camera", typeof(Camera), typeof(CinemachineBrain), typeof(AudioListener));
+        cam.transform.position = new Vector3(0, 20, -15);
+        var follow = cam.AddComponent<FollowCamera>();
+        follow.horizontalLimit = 0.5f; follow.verticalLimit = 0.5f; follow.target = ballGo.transform;
+        CinemachineCamera VCam(string name, int priority)
+        {
+            var v = new GameObject(name).AddComponent<CinemachineCamera>();
+            v.Priority = priority; v.Follow = ballGo.transform;
+            return v;
+        }
+        CinemachineCamera mainCam = VCam("MainVCam", 1), winCam = VCam("WinVCam", 0), goalCam = VCam("GoalVCam", 0);
+        var camFollow = mainCam.gameObject.AddComponent<CinemachineFollow>();
+        Host.Set(mm, "camera", mainCam);
+        Host.Set(mm, "WinCamera", winCam);
+
+        // ---- audio (the menu's AudioManager is kept instead when the match comes from the menu)
+        var audio = new GameObject("AudioManager");
+        var am = audio.AddComponent<AudioManager>();
+        am.bgmSource = audio.AddComponent<AudioSource>();
+        am.sfxSource = audio.AddComponent<AudioSource>();
+        Host.Set(am, "soundFXObject", Host.MakePrefab(new GameObject("SoundFX")).AddComponent<AudioSource>());
+        mm.matchBGM = Resources.Load<AudioClip>("match-bgm");
+        mm.kickSFX = Resources.Load<AudioClip>("kick");
+        mm.goalSFX = Resources.Load<AudioClip>("goal");
+        mm.startWhistleSFX = Resources.Load<AudioClip>("start-whistle");
+        mm.whistleSFX = Resources.Load<AudioClip>("whistle");
+        mm.countDownSFX = Resources.Load<AudioClip>("countdown");
+
+        // ---- HUD
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
+        var hud = Node("HUD", canvas).transform;
+        Stretch(hud);
+        mm.Team1PointsText = GameTMP("Team1Score", hud, new Vector2(-120, 480), "0");
+        mm.Team2PointsText = GameTMP("Team2Score", hud, new Vector2(120, 480), "0");
+        mm.matchTimeText = GameTMP("MatchTime", hud, new Vector2(0, 420), "01:00");
+        Sprite[] posIcons = { GameSpr("icon-dl"), GameSpr("icon-mc"), GameSpr("icon-df"), GameSpr("icon-pt") };
+        CharInfoUIElement CharInfo(string name, float x)
+        {
+            var ci = UI<CharInfoUIElement>(name, hud, new Vector2(x, 440), new Vector2(360, 160));
+            Host.Set(ci, "charName", GameText(name + "Name", ci.transform, new Vector2(60, 0), ""));
+            Host.Set(ci, "charImage", GameImage(name + "Image", ci.transform, new Vector2(-120, 0), new Vector2(100, 100), null));
+            Host.Set(ci, "charIcon", GameImage(name + "Icon", ci.transform, new Vector2(-160, 50), new Vector2(40, 40), null));
+            Host.Set(ci, "charIcons", posIcons);
+            return ci;
+        }
+        Host.Set(mm, "charInfo", CharInfo("CharInfo1", -720));
+        Host.Set(mm, "charInfo2", CharInfo("CharInfo2", 720));
+
+        // ability banner
+        var banner = UI<CanvasGroup>("AbilityBanner", canvas, new Vector2(0, 250), new Vector2(700, 160));
+        var mah = banner.gameObject.AddComponent<Manager_Animacion_Habilidades>();
+        Host.Set(mah, "panel", (RectTransform)banner.transform);
+        Host.Set(mah, "canvasGroup", banner);
+        Host.Set(mah, "imagenHabilidad", GameImage("AbilityImage", banner.transform, new Vector2(-260, 0), new Vector2(140, 140), null));
+        Host.Set(mah, "nombreJugador", GameText("AbilityPlayerName", banner.transform, new Vector2(60, 40), ""));
+        Host.Set(mah, "nombreHabilidad", GameText("AbilityName", banner.transform, new Vector2(60, -40), ""));
+        mm.managerAnimacionHabilidades = mah;
+
+        // the 3-2-1 messages
+        var msgCanvas = UI<Canvas>("MsgCanvas", canvas, Vector2.zero, new Vector2(400, 200));
+        Host.Set(mm, "msgCanvas", msgCanvas);
+        var msg = Host.MakePrefab(new GameObject("SuddenMsg", typeof(RectTransform)));
+        msg.AddComponent<Text>().raycastTarget = false;
+        Host.Set(mm, "suddenMsg", msg.AddComponent<SuddenMsg>());
+
+        // ---- touch controls: shown from the kick-off (MatchManager.StartMatch)
+        var inGame = Node("InGameUI", canvas);
+        Stretch(inGame.transform);
+        inGame.SetActive(false);
+        Host.Set(mm, "inGameUI", inGame);
+        var stick = GameImage("Joystick", inGame.transform, new Vector2(-700, -300), new Vector2(300, 300), GameSpr("joystick")).gameObject.AddComponent<FixedJoystick>();
+        var buttons = Node("ActionButtons", inGame.transform);
+        Stretch(buttons.transform);
+        mm.jostic = stick.gameObject;
+        mm.buttons = buttons;
+        var ptbGo = new GameObject("TouchControls");
+        var ptb = ptbGo.AddComponent<PlayerTouchButtons>();
+        ptb.joystickPlayer = stick;
+        ptb.ShootBtn = GameButton("ShootButton", buttons.transform, new Vector2(800, -350), "Tiro", null);
+        ptb.SwitchBtn = GameButton("SwitchButton", buttons.transform, new Vector2(580, -420), "Pase", null);
+        ptb.RunBtn = GameButton("RunButton", buttons.transform, new Vector2(800, -170), "Correr", null);
+        ptb.SpecialBtn = GameButton("SpecialButton", buttons.transform, new Vector2(580, -240), "Habilidad", null);
+        var hab = ptb.SpecialBtn.gameObject.AddComponent<Habilidad>();
+        hab.btn = ptb.SpecialBtn;
+        hab.Carga = ptb.SpecialBtn.gameObject.AddComponent<Temporizador>();
+        var meterImg = GameImage("SpecialMeter", ptb.SpecialBtn.transform, new Vector2(0, -70), new Vector2(180, 20), GameSpr("meter"));
+        meterImg.type = Image.Type.Filled; meterImg.fillAmount = 0f; meterImg.raycastTarget = false;
+        hab.Carga.MeterScrip = meterImg.gameObject.AddComponent<MeterScript>();
+        Host.Set(hab.Carga.MeterScrip, "fillImage", meterImg);
+        var specialAnim = ptb.SpecialBtn.gameObject.AddComponent<PlayableDirector>();
+        var pi = ptbGo.AddComponent<PlayerInput>();
+        pi.actions.Add("Move").AddBinding(KeyCode.W, Vector2.up).AddBinding(KeyCode.S, Vector2.down).AddBinding(KeyCode.A, Vector2.left).AddBinding(KeyCode.D, Vector2.right);
+        pi.actions.Add("Shoot").AddBinding(KeyCode.J).performed += ptb.Shoot;
+        pi.actions.Add("Switch").AddBinding(KeyCode.K).performed += ptb.Switch;
+        pi.actions.Add("Run").AddBinding(KeyCode.L).performed += ptb.Run;
+        pi.actions.Add("Special").AddBinding(KeyCode.Q).performed += ptb.Special;
+        ptb.playerInput = pi;
+
+        // ---- abilities
+        var hm = new GameObject("Habilidades_Manager").AddComponent<Habilidades_Manager>();
+        hm.cinemachineCamera = mainCam; hm.cinemachineCamera2 = goalCam; hm.cinemachineFollow = camFollow;
+        hm.ball = ballGo; hm.Ball_porteria = goalPoint; hm.Anim_btn_Habilidad_especial = specialAnim;
+        hm.StrikerBasicAbility = hm.gameObject.AddComponent<StrikerBasicAbility>();
+        hm.MidfielderBasicAbility = hm.gameObject.AddComponent<MidfielderBasicAbility>();
+        hm.DefenderBasicAbility = hm.gameObject.AddComponent<DefenderBasicAbility>();
+        hm.GoalkeeperBasicAbility = hm.gameObject.AddComponent<GoalkeeperBasicAbility>();
+
+        // the icon over the controlled player, with its stamina bar
+        var icon = new GameObject("PlayerIcon").AddComponent<iconojugador>();
+        icon.transform.position = new Vector3(0, 2.5f, 0);
+        icon.isTeam1 = true;
+        icon.iconoCirculo = GameSprite("IconCircle", icon.transform, "icon-circle").gameObject;
+        icon.iconoTriangulo = GameSprite("IconTriangle", icon.transform, "icon-triangle").gameObject;
+        icon.iconoDireccion = GameSprite("IconDirection", icon.transform, "icon-direction").gameObject;
+        icon.slider = Node("StaminaBar", icon.transform).AddComponent<Slider>();
+        foreach (GameObject g in new[] { icon.iconoCirculo, icon.iconoTriangulo, icon.iconoDireccion, icon.slider.gameObject }) g.SetActive(false);
+
+        // ---- start panel: lineups, test cards and the start button
+        var start = GameImage("StartPanel", canvas, Vector2.zero, Vector2.zero, GameSpr("start-bg"));
+        Stretch(start.transform);
+        mm.panelInicio = start.gameObject;
+        var ttm = start.gameObject.AddComponent<TestTeamManager>();
+        TestPlayerDisplay[] Lineup(string name, float xMin)
+        {
+            var side = (RectTransform)Node(name, start.transform).transform;
+            side.anchorMin = new Vector2(xMin, 0.45f); side.anchorMax = new Vector2(xMin + 0.4f, 0.95f); side.sizeDelta = Vector2.zero;
+            return Enumerable.Range(1, 5).Select(i =>
+            {
+                var d = GameImage(name + "_" + i, side, Vector2.zero, new Vector2(90, 90), null).gameObject.AddComponent<TestPlayerDisplay>();
+                Host.Set(d, "playerImage", d.GetComponent<Image>());
+                Host.Set(d, "playerText", GameText(name + "_" + i + "Name", d.transform, new Vector2(0, -60), ""));
+                return d;
+            }).ToArray();
+        }
+        Host.Set(ttm, "Team1Displays", Lineup("Team1Lineup", 0.05f));
+        Host.Set(ttm, "Team2Displays", Lineup("Team2Lineup", 0.55f));
+        var trc = start.gameObject.AddComponent<TestRandomCards>();
+        Host.Set(trc, "cardList", cards.ToList());
+        Host.Set(trc, "cardDisplays", Enumerable.Range(1, 3).Select(i =>
+        {
+            var bg = GameImage("Card" + i, start.transform, new Vector2(-900 + 450 * i, -250), new Vector2(420, 250), GameSpr("card-bg"));
+            var d = bg.gameObject.AddComponent<TestCardDisplay>();
+            Host.Set(d, "bg", bg);
+            Host.Set(d, "imageCard", GameImage("Card" + i + "Image", bg.transform, new Vector2(-140, 40), new Vector2(120, 140), null));
+            Host.Set(d, "nameText", GameText("Card" + i + "Name", bg.transform, new Vector2(60, 95), ""));
+            Host.Set(d, "descriptionText", GameText("Card" + i + "Description", bg.transform, new Vector2(60, 50), ""));
+            Host.Set(d, "positionText", GameText("Card" + i + "Position", bg.transform, new Vector2(60, 10), ""));
+            Host.Set(d, "statsText", GameText("Card" + i + "Stats", bg.transform, new Vector2(60, -30), ""));
+            Host.Set(d, "rarityText", GameText("Card" + i + "Rarity", bg.transform, new Vector2(-140, -60), ""));
+            var icons = Node("Card" + i + "Icons", bg.transform);
+            foreach (string p in new[] { "dl", "mc", "df", "pt" })
+                GameImage("Card" + i + "Icon-" + p, icons.transform, new Vector2(-180, 100), new Vector2(40, 40), GameSpr("icon-" + p)).gameObject.SetActive(false);
+            Host.Set(d, "icons", icons);
+            GameButton("AddCard" + i, bg.transform, new Vector2(60, -95), "Agregar", d.AgregarCartaAlEquipo);
+            return d;
+        }).ToArray());
+        var startBtn = GameButton("StartButton", start.transform, new Vector2(0, -470), "Jugar", mm.StartMatch);
+        startBtn.onClick.AddListener(mm.PlayMatchBGM);
+        startBtn.onClick.AddListener(() => start.gameObject.SetActive(false));
+
+        // ---- game-over panel
+        var over = GameImage("GameOverPanel", canvas, Vector2.zero, Vector2.zero, null);
+        Stretch(over.transform);
+        var gou = over.gameObject.AddComponent<GameOverUI>();
+        Host.Set(gou, "BG", over);
+        Host.Set(gou, "VictoryBG", GameSpr("victory-bg"));
+        Host.Set(gou, "DefeatBG", GameSpr("defeat-bg"));
+        Host.Set(gou, "extraBG", new[] { GameImage("GameOverBorderLeft", over.transform, new Vector2(-900, 0), new Vector2(120, 1080), null),
+                                         GameImage("GameOverBorderRight", over.transform, new Vector2(900, 0), new Vector2(120, 1080), null) });
+        var title = Node("Title", over.transform); GameText("TitleText", title.transform, new Vector2(0, 380), "");
+        var points = Node("Points", over.transform); GameText("PointsText", points.transform, new Vector2(0, 280), "");
+        Host.Set(gou, "titleText", title);
+        Host.Set(gou, "pointsText", points);
+        Host.Set(gou, "Team", Enumerable.Range(1, 5).Select(i =>
+            GameImage("GameOverChar" + i, over.transform, new Vector2(-600 + 200 * i, 0), new Vector2(160, 160), null).gameObject.AddComponent<CustomAnimator>()).ToArray());
+        GameButton("RematchButton", over.transform, new Vector2(-400, -400), "Revancha", mm.Revancha).onClick.AddListener(() => { over.gameObject.SetActive(false); mm.StartMatch(); });
+        GameButton("ReplayButton", over.transform, new Vector2(0, -400), "Jugar de nuevo", mm.CargarScena);
+        GameButton("MenuButton", over.transform, new Vector2(400, -400), "Menú", mm.RegresarAlMenu);
+        over.gameObject.SetActive(false);
+        mm.panelReinicio = over.gameObject;
+
+        mm.ball = ball;
+        mm.Team1Goal = goal1; mm.Team2Goal = goal2;
+    }
+
+    static Transform GameGoal(string name, float x)
+    {
+        var g = new GameObject(name) { tag = "Goal" };
+        g.transform.position = new Vector3(x, 1f, 0);
+        var box = g.AddComponent<BoxCollider>();
+        box.isTrigger = true; box.center = new Vector3(Mathf.Sign(x) * 1.5f, 0, 0); box.size = new Vector3(3, 4, 7);
+        return g.transform;
+    }
+
+    static Sprite GameSpr(string name) => name == null ? null : Resources.Load<Sprite>(name);
+
+    static SpriteRenderer GameSprite(string name, Transform parent, string sprite)
+    {
+        var sr = Node(name, parent).AddComponent<SpriteRenderer>();
+        sr.sprite = GameSpr(sprite);
+        return sr;
+    }
+
+    static void Stretch(Transform t)
+    {
+        var rt = (RectTransform)t;
+        rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one; rt.sizeDelta = Vector2.zero;
+    }
+
+    static Image GameImage(string name, Transform parent, Vector2 pos, Vector2 size, Sprite sprite)
+    {
+        var img = UI<Image>(name, parent, pos, size);
+        img.sprite = sprite;
+        return img;
+    }
+
+    static Text GameText(string name, Transform parent, Vector2 pos, string text)
+    {
+        var t = UI<Text>(name, parent, pos, new Vector2(300, 60));
+        t.text = text; t.raycastTarget = false;
+        return t;
+    }
+
+    static TextMeshProUGUI GameTMP(string name, Transform parent, Vector2 pos, string text)
+    {
+        var t = UI<TextMeshProUGUI>(name, parent, pos, new Vector2(200, 60));
+        t.text = text; t.raycastTarget = false;
+        return t;
+    }
+
+    static Button GameButton(string name, Transform parent, Vector2 pos, string label, UnityAction onClick)
+    {
+        var img = GameImage(name, parent, pos, new Vector2(180, 90), GameSpr("button"));
+        var b = img.gameObject.AddComponent<Button>();
+        b.targetGraphic = img;
+        if (onClick != null) b.onClick.AddListener(onClick);
+        GameText(name + "Label", img.transform, Vector2.zero, label);
+        return b;
     }
 }

@@ -31,9 +31,14 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
+        static Material defaultMaterial;
+        public static Material defaultGraphicMaterial => defaultMaterial ??= new Material { name = "Default UI Material" };
+
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
+        [SerializeField] protected Material m_Material;
+        // As in Unity: a Graphic with no material of its own draws with the shared default UI material.
+        public virtual Material material { get => m_Material != null ? m_Material : defaultGraphicMaterial; set => m_Material = value; }
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
@@ -44,7 +49,8 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite;
         public Type type;
-        public float fillAmount = 1f;
+        [SerializeField] float m_FillAmount = 1f;
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
         public bool preserveAspect;
     }
 
