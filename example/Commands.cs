@@ -39,7 +39,8 @@ public static class Commands
                     GameObject stick = Find(typeof(FixedJoystick));
                     var rt = (RectTransform)stick.transform;
                     Vector2 c = Host.ScreenCenter(stick);
-                    Vector2 p = c + new Vector2(F(a[1]), F(a[2])) * (rt.rect.width / 2f);
+                    // Just inside the rim at full tilt, since the rim itself is outside the rect.
+                    Vector2 p = c + new Vector2(F(a[1]), F(a[2])) * (rt.rect.width / 2f - 1f);
                     Host.PointerDown(p);
                     Host.Step(int.Parse(a[3]));
                     Host.PointerUp(p);

@@ -70,7 +70,7 @@ namespace UnityEngine
             if (f.IsStatic || f.IsLiteral || f.IsNotSerialized) return false;
             if (stubType) return true;
             if (f.IsInitOnly) return false;
-            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetCustomAttribute<SerializeReference>() == null) return false;
+            if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             return SerializableType(f.FieldType);
         }
 

@@ -480,9 +480,6 @@ namespace UnityEngine
         public static float unscaledTime => unscaledTimeField;
         public static float fixedTime => fixedTimeField;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float realtimeSinceStartup => unscaledTimeField;
-        public static float timeSinceLevelLoad => timeField;
         public static int frameCount => frameCountField;
         public static float timeScale { get => timeScaleField; set => timeScaleField = Mathf.Max(0f, value); }
     }
@@ -491,16 +488,11 @@ namespace UnityEngine
     {
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string persistentDataPath => System.IO.Path.GetDirectoryName(PlayerPrefs.FilePath);
         public static void Quit() => Engine.Quit();
         public static void Quit(int exitCode) => Engine.Quit();
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, WindowsPlayer, OSXPlayer }
 
     public static class QualitySettings
     {
@@ -516,9 +508,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         internal Scene(string name) { this.name = name; }
-        public bool IsValid() => name != null;
-        public bool isLoaded => name != null;
-        public int buildIndex => name == null ? -1 : Host.SceneIndex(name);
     }
 
     public static class SceneManager
@@ -531,16 +520,5 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.pendingScene = sceneName;
         public static void LoadScene(int index) => Engine.pendingScene = Host.SceneName(index);
-        public static AsyncOperation LoadSceneAsync(string sceneName) { Engine.pendingScene = sceneName; return new AsyncOperation(); }
-    }
-}
-
-namespace UnityEngine
-{
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => UnityEngine.Engine.pendingScene == null;
-        public bool allowSceneActivation { get; set; } = true;
-        public float progress => isDone ? 1f : 0.9f;
     }
 }

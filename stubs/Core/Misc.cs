@@ -25,7 +25,6 @@ namespace UnityEngine
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Write(LogType.Exception, e.ToString());
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
@@ -60,8 +59,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") =>
             values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
         public static void Save()
         {
             string dir = Path.GetDirectoryName(FilePath);
@@ -76,7 +73,6 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         static Rect? safe;
         public static Rect safeArea { get => safe ?? new Rect(0, 0, width, height); set => safe = value; }
-        public static float dpi => 160f;
     }
 
     public struct LayerMask
@@ -92,7 +88,6 @@ namespace UnityEngine
             if (i < 0 && !string.IsNullOrEmpty(name)) { layers.Add(name); i = layers.Count - 1; }
             return i;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < layers.Count ? layers[layer] : "";
         public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | (1 << NameToLayer(n)));
     }
 
@@ -121,9 +116,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) => held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
 
         public static float GetAxisRaw(string axis)
         {
@@ -140,11 +132,6 @@ namespace UnityEngine
             }
             return v;
         }
-        public static float GetAxis(string axis) => GetAxisRaw(axis);
-        public static bool GetMouseButton(int b) => false;
-        public static bool GetMouseButtonDown(int b) => false;
-        public static bool GetMouseButtonUp(int b) => false;
-        public static int touchCount => 0;
     }
 }
 
@@ -164,9 +151,7 @@ namespace UnityEngine.Events
     {
         List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
     }
 
@@ -175,7 +160,6 @@ namespace UnityEngine.Events
     {
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg) { foreach (UnityAction<T0> a in listeners.ToList()) a(arg); }
     }

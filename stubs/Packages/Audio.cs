@@ -15,16 +15,13 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public float volume = 1f;
         public float pitch = 1f;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
         [NonSerialized] float startedAt = -1f;
         [NonSerialized] public AudioClip lastOneShot;
         public bool isPlaying => startedAt >= 0f && clip != null && (loop || Time.unscaledTime - startedAt < clip.length) && isActiveAndEnabled;
         public float time => startedAt < 0 ? 0f : Time.unscaledTime - startedAt;
         public void Play() => startedAt = Time.unscaledTime;
         public void Stop() => startedAt = -1f;
-        public void Pause() => startedAt = -1f;
         public void PlayOneShot(AudioClip c) => lastOneShot = c;
         public void PlayOneShot(AudioClip c, float volumeScale) => lastOneShot = c;
     }
@@ -34,7 +31,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { }
 
     public class AudioMixer : Object
     {

@@ -15,7 +15,6 @@ namespace Unity.Cinemachine
 
     public class CinemachineFollow : MonoBehaviour
     {
-        public Vector3 FollowOffset;
         public TrackerSettings TrackerSettings = new TrackerSettings();
     }
 
@@ -39,30 +38,23 @@ namespace UnityEngine.Playables
         [NonSerialized] public PlayState state;
         public void Play() { state = PlayState.Playing; time = 0; }
         public void Stop() { state = PlayState.Paused; time = 0; }
-        public void Pause() => state = PlayState.Paused;
         public void Evaluate() { }
     }
 }
 
 namespace UnityEngine.U2D.Animation
 {
-    public class SpriteLibraryAsset : ScriptableObject { }
-
     public class SpriteLibrary : Behaviour
     {
-        public SpriteLibraryAsset spriteLibraryAsset;
     }
 
     public class SpriteResolver : Behaviour
     {
-        [NonSerialized] string category, label;
-        public bool SetCategoryAndLabel(string category, string label) { this.category = category; this.label = label; return true; }
-        public string GetCategory() => category;
-        public string GetLabel() => label;
     }
 }
 
 namespace UnityEngine.Rendering
 {
-    public class Volume : Behaviour { public float weight = 1f; }
+    // FollowCamera imports this namespace and uses nothing from it.
+    public class Volume : Behaviour { }
 }

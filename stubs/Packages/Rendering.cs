@@ -21,7 +21,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Color color = Color.white;
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Material() { }
         public Material(Material source) { color = source.color; foreach (var kv in source.offsets) offsets[kv.Key] = kv.Value; }
         public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
@@ -33,35 +32,25 @@ namespace UnityEngine
         [NonSerialized] bool enabledField = true;
         public bool enabled { get => enabledField; set => enabledField = value; }
         public Material material = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     [Serializable]
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
-        public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
-        public void SetKeys(GradientColorKey[] c, GradientAlphaKey[] a) { colorKeys = c; alphaKeys = a; }
-        public Color Evaluate(float t) => colorKeys.Length > 0 ? colorKeys[0].color : Color.white;
     }
-    public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color c, float t) { color = c; time = t; } }
-    public struct GradientAlphaKey { public float alpha; public float time; public GradientAlphaKey(float a, float t) { alpha = a; time = t; } }
 
     public sealed class TrailRenderer : Renderer
     {
         public Gradient colorGradient = new Gradient();
         public float time = 1f;
-        public bool emitting = true;
         public void Clear() { }
     }
 
@@ -72,7 +61,6 @@ namespace UnityEngine
         Quaternion shapeRotation = Quaternion.identity;
         Vector3 shapeEuler;
         public bool isPlaying => playing && gameObject.activeInHierarchy;
-        public bool isStopped => !playing;
         public void Play() => playing = true;
         public void Play(bool withChildren) => playing = true;
         public void Stop() => playing = false;
@@ -96,23 +84,13 @@ namespace UnityEngine
         public void Play(string stateName) => currentState = stateName;
         public void Play(string stateName, int layer) => currentState = stateName;
         public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
     }
 
     public class Camera : Behaviour
     {
         public static Camera main => FindFirstObjectByType<Camera>();
-        public float orthographicSize = 5f;
-        public bool orthographic;
-        public float fieldOfView = 60f;
-        public Color backgroundColor = Color.black;
         public int depth;
     }
 }

@@ -7,7 +7,6 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         public string text = "";
-        public float fontSize = 36f;
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -75,7 +75,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-        public void SetValueWithoutNotify(float v) { m_Value = Clamp(v); UpdateVisuals(); }
         public float normalizedValue
         {
             get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);

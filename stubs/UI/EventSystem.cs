@@ -28,7 +28,6 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { }
         public bool used { get; private set; }
-        public void Use() => used = true;
     }
 
     public class PointerEventData : BaseEventData
@@ -57,7 +56,6 @@ namespace UnityEngine.EventSystems
         public int sortingOrder;
         public int index;
         public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
     }
 
     // Unity's Script Execution Order lists the EventSystem at -1000: touches are handled before the scripts' Update.

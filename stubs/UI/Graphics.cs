@@ -6,16 +6,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public int sortingOrder;
         public bool overrideSorting;
-        public Camera worldCamera;
-        public float scaleFactor = 1f;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -51,12 +47,10 @@ namespace UnityEngine.UI
         public Type type;
         [SerializeField] float m_FillAmount = 1f;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public bool preserveAspect;
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 }
