@@ -36,7 +36,7 @@ public static class Commands
                 }
             case "stick":
                 {
-                    GameObject stick = Find(typeof(FixedJoystick));
+                    GameObject stick = Find(typeof(FixedJoystick)) ?? throw new ArgumentException("no joystick on screen");
                     var rt = (RectTransform)stick.transform;
                     Vector2 c = Host.ScreenCenter(stick);
                     // Just inside the rim at full tilt, since the rim itself is outside the rect.

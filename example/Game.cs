@@ -24,8 +24,12 @@ public static partial class Scenes
         // ---- field, goals, ball
         Host.Set(mm, "tiempoCancha", new GameObject("Field").AddComponent<TiempoCancha>());
         Transform goal1 = GameGoal("Team1Goal", -20f), goal2 = GameGoal("Team2Goal", 20f);
+        // the goal lines are x = -20 and 20 (the goals' positions): walls beyond them beside each goal mouth (|z| < 3.5),
+        // which are the goals' sides too; WallLeft and WallRight are the goals' backs
         foreach (var (n, p, s) in new[] { ("WallTop", new Vector3(0, 1, 12.5f), new Vector3(48, 4, 1)), ("WallBottom", new Vector3(0, 1, -12.5f), new Vector3(48, 4, 1)),
-                                         ("WallLeft", new Vector3(-23.5f, 1, 0), new Vector3(1, 4, 26)), ("WallRight", new Vector3(23.5f, 1, 0), new Vector3(1, 4, 26)) })
+                                         ("WallLeft", new Vector3(-23.5f, 1, 0), new Vector3(1, 4, 26)), ("WallRight", new Vector3(23.5f, 1, 0), new Vector3(1, 4, 26)),
+                                         ("EndLeftTop", new Vector3(-22, 1, 8.25f), new Vector3(4, 4, 9.5f)), ("EndLeftBottom", new Vector3(-22, 1, -8.25f), new Vector3(4, 4, 9.5f)),
+                                         ("EndRightTop", new Vector3(22, 1, 8.25f), new Vector3(4, 4, 9.5f)), ("EndRightBottom", new Vector3(22, 1, -8.25f), new Vector3(4, 4, 9.5f)) })
         {
             var w = new GameObject(n) { layer = LayerMask.NameToLayer("Stadium") };
             w.transform.position = p;
@@ -34,7 +38,8 @@ public static partial class Scenes
         var ballGo = new GameObject("Ball") { layer = LayerMask.NameToLayer("Ball") };
         ballGo.transform.position = new Vector3(0, 0.35f, 0);
         ballGo.AddComponent<Rigidbody>().useGravity = false;
-        var bc = ballGo.AddComponent<SphereCollider>(); bc.radius = 0.35f; bc.isTrigger = true;
+        var bc = ballGo.AddComponent<SphereCollider>(); bc.radius = 0.35f; bc.isTrigger = true; // the touch that picks it up
+        ballGo.AddComponent<SphereCollider>().radius = 0.35f; // solid: the walls stop it (TestBall.OnCollisionEnter bounces)
         ballGo.AddComponent<TrailRenderer>();
         var ball = ballGo.AddComponent<TestBall>();
         Host.Set(ball, "sprite", GameSprite("BallSprite", ballGo.transform, "ball"));
@@ -55,7 +60,6 @@ public static partial class Scenes
             go.GetComponent<Rigidbody>().useGravity = false;
             go.GetComponent<SpriteRenderer>().enabled = false;
             var sprite = GameSprite(name + " Sprite", go.transform, null);
-            sprite.transform.localPosition = Vector3.zero;
             Host.Set(sprite.gameObject.AddComponent<SoccerPlayerAnimController>(), "player", sp);
             sprite.gameObject.AddComponent<CustomAnimator>();
             sp.sr = sprite;

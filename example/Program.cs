@@ -16,7 +16,14 @@ public static class Program
         while (!Host.HasQuit && (line = input.ReadLine()) != null)
         {
             Console.WriteLine("> " + line);
-            Commands.Execute(line);
+            try
+            {
+                Commands.Execute(line);
+            }
+            catch (ArgumentException e)
+            {
+                Console.WriteLine(e.Message);
+            }
         }
     }
 }

@@ -157,7 +157,7 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void Shot_AimedAtAGoalSetsTheCatchChance_OneAimedAwayDoesNot()
+    public void Shot_AimedAtAGoalSetsTheCatchChance_OneAimedAwayDoesNotAndBouncesOffTheWall()
     {
         KickOff();
         SoccerPlayer.probabilityAtajada = 0;
@@ -165,6 +165,8 @@ public class MatchTests : SceneTest
         T1(5).lookDirection = Vector3.forward;
         Run("key J", "wait 40");
         Assert.Equal(0, SoccerPlayer.probabilityAtajada);
+        Assert.Equal(11.65f, MM.ball.transform.position.z, 3); // stopped at WallTop's face (z 12) less its radius
+        Assert.Equal("bounce", AudioManager.Instance.sfxSource.lastOneShot.name);
         Give(T1(5), 8, 0);
         T1(5).lookDirection = Vector3.right;
         Run("key J", "wait 2");

@@ -94,13 +94,17 @@ namespace UnityEngine
 
         // A free body's sphere or capsule that sinks into a static collider (one with no Rigidbody) is pushed back
         // out and loses the velocity into it (no bounce), so walls hold the ball. Bodies pass through each other.
+        // Parents first, each shape read afresh: a body held under another (the ball a player carries) is moved
+        // with its parent's push before its own, so it ends touching the wall rather than a little off it.
         static bool KeepOutOfStatics(List<Collider> cols, List<Rigidbody> bodies, List<Shape> shapes)
         {
             bool moved = false;
-            for (int i = 0; i < cols.Count; i++)
+            static int Depth(Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
+            foreach (int i in Enumerable.Range(0, cols.Count).OrderBy(k => Depth(cols[k].transform)))
             {
                 Rigidbody rb = bodies[i];
                 if (!Dynamic(rb) || cols[i].isTrigger || shapes[i].box) continue;
+                shapes[i] = Shape.Of(cols[i]);
                 for (int j = 0; j < cols.Count; j++)
                 {
                     if (bodies[j] != null || cols[j].isTrigger || !shapes[i].Near(shapes[j])) continue;
