@@ -99,9 +99,19 @@ public static class Commands
         Host.PointerUp(to); Host.Step();
     }
 
+    // A UI object is on screen when its centre is, and inside its scroll view's viewport if it has one.
+    static bool OnScreen(GameObject go)
+    {
+        if (!(go.transform is RectTransform)) return true;
+        Vector2 c = Host.ScreenCenter(go);
+        if (c.x < 0 || c.y < 0 || c.x > Screen.width || c.y > Screen.height) return false;
+        ScrollRect sr = go.transform.parent?.GetComponentInParent<ScrollRect>();
+        return sr == null || RectTransformUtility.RectangleContainsScreenPoint(sr.viewport ?? (RectTransform)sr.transform, c);
+    }
+
     public static void Show()
     {
-        foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy))
+        foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy && OnScreen(g)))
         {
             string where = go.transform is RectTransform rt ? $"at {Host.ScreenCenter(go)}" : $"at {go.transform.position}";
             foreach (Component c in go.GetComponents<Component>())

@@ -197,11 +197,13 @@ public class MatchTests : SceneTest
         Run("key Q", "wait 2");
         Assert.Equal("Super Disparo", Txt("AbilityName"));
         Assert.Equal("leonel", Txt("AbilityPlayerName"));
+        Assert.True(MM.managerAnimacionHabilidades.fadeIn);
         Assert.True(Meter < 0.05f);
         Run("wait 30");
         Assert.Null(MM.GetBallOwner());
         Assert.True(MM.ball.GetPowerShot());
         Run("wait 610");
+        Assert.False(MM.managerAnimacionHabilidades.fadeIn);    // the banner's time is up
         SoccerPlayer mid = Give(T1(3), -6, -8);
         Run("key L", "stick 0 0.9 40");
         Assert.True(mid.GetStaminaRatio() < 1);
