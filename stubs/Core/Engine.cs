@@ -194,7 +194,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void RunLayout() => LayoutHook?.Invoke();
 
         // ---------------------------------------------------------------- destroy
         internal static void ScheduleDestroy(Object obj, float t)
@@ -519,6 +518,5 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => activeScene;
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.pendingScene = sceneName;
-        public static void LoadScene(int index) => Engine.pendingScene = Host.SceneName(index);
     }
 }

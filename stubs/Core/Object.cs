@@ -153,7 +153,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive = false) => transformField.GetComponentInParent<T>(includeInactive);
 
         public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
     }
 
     public class Component : Object

@@ -27,7 +27,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
     }
 
     public class PointerEventData : BaseEventData
