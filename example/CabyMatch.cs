@@ -6,7 +6,9 @@ public static partial class Scenes
 {
     public static void CabyMatch()
     {
-        PrototypeGameManager().isTestMode = true; // a test scene: nothing to save on quit
+        // A test scene with no team panel to save on quit; its GameManager gets OnApplicationQuit even as the menu's
+        // duplicate (GameManager.Awake only warns), so without this quitting here throws in SaveGameData.
+        PrototypeGameManager().isTestMode = true;
 
         var ballGO = Node("Ball");
         ballGO.tag = "Ball";

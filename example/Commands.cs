@@ -109,11 +109,11 @@ public static class Commands
         return sr == null || RectTransformUtility.RectangleContainsScreenPoint(sr.viewport ?? (RectTransform)sr.transform, c);
     }
 
-    public static void Show()
+    static void Show()
     {
         foreach (GameObject go in Host.AllObjects().Where(g => g.activeInHierarchy && OnScreen(g)))
         {
-            string where = go.transform is RectTransform rt ? $"at {Host.ScreenCenter(go)}" : $"at {go.transform.position}";
+            string where = go.transform is RectTransform ? $"at {Host.ScreenCenter(go)}" : $"at {go.transform.position}";
             foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is Behaviour b && !b.enabled) continue;

@@ -2,10 +2,8 @@
 // SoccerPlayers, goals tagged "Goal", the ball, cameras, HUD, touch controls with PlayerInput, abilities, the
 // ability banner, the charge meter, the start panel (lineups and test cards) and the game-over panel.
 using System.Linq;
-using TMPro;
 using Unity.Cinemachine;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.Playables;
@@ -88,11 +86,7 @@ public static partial class Scenes
         Host.Set(mm, "WinCamera", winCam);
 
         // ---- audio (the menu's AudioManager is kept instead when the match comes from the menu)
-        var audio = new GameObject("AudioManager");
-        var am = audio.AddComponent<AudioManager>();
-        am.bgmSource = audio.AddComponent<AudioSource>();
-        am.sfxSource = audio.AddComponent<AudioSource>();
-        Host.Set(am, "soundFXObject", Host.MakePrefab(new GameObject("SoundFX")).AddComponent<AudioSource>());
+        Audio(null);
         mm.matchBGM = Resources.Load<AudioClip>("match-bgm");
         mm.kickSFX = Resources.Load<AudioClip>("kick");
         mm.goalSFX = Resources.Load<AudioClip>("goal");
@@ -103,18 +97,17 @@ public static partial class Scenes
         // ---- HUD
         new GameObject("EventSystem").AddComponent<EventSystem>();
         var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)).transform;
-        var hud = Node("HUD", canvas).transform;
-        Stretch(hud);
-        mm.Team1PointsText = GameTMP("Team1Score", hud, new Vector2(-120, 480), "0");
-        mm.Team2PointsText = GameTMP("Team2Score", hud, new Vector2(120, 480), "0");
-        mm.matchTimeText = GameTMP("MatchTime", hud, new Vector2(0, 420), "01:00");
+        var hud = Stretch(Node("HUD", canvas));
+        mm.Team1PointsText = UIText("Team1Score", hud, new Vector2(-120, 480), new Vector2(200, 60), "0");
+        mm.Team2PointsText = UIText("Team2Score", hud, new Vector2(120, 480), new Vector2(200, 60), "0");
+        mm.matchTimeText = UIText("MatchTime", hud, new Vector2(0, 420), new Vector2(200, 60), "01:00");
         Sprite[] posIcons = { GameSpr("icon-dl"), GameSpr("icon-mc"), GameSpr("icon-df"), GameSpr("icon-pt") };
         CharInfoUIElement CharInfo(string name, float x)
         {
             var ci = UI<CharInfoUIElement>(name, hud, new Vector2(x, 440), new Vector2(360, 160));
             Host.Set(ci, "charName", GameText(name + "Name", ci.transform, new Vector2(60, 0), ""));
-            Host.Set(ci, "charImage", GameImage(name + "Image", ci.transform, new Vector2(-120, 0), new Vector2(100, 100), null));
-            Host.Set(ci, "charIcon", GameImage(name + "Icon", ci.transform, new Vector2(-160, 50), new Vector2(40, 40), null));
+            Host.Set(ci, "charImage", UIImage(name + "Image", ci.transform, new Vector2(-120, 0), new Vector2(100, 100), Color.white));
+            Host.Set(ci, "charIcon", UIImage(name + "Icon", ci.transform, new Vector2(-160, 50), new Vector2(40, 40), Color.white));
             Host.Set(ci, "charIcons", posIcons);
             return ci;
         }
@@ -126,7 +119,7 @@ public static partial class Scenes
         var mah = banner.gameObject.AddComponent<Manager_Animacion_Habilidades>();
         Host.Set(mah, "panel", (RectTransform)banner.transform);
         Host.Set(mah, "canvasGroup", banner);
-        Host.Set(mah, "imagenHabilidad", GameImage("AbilityImage", banner.transform, new Vector2(-260, 0), new Vector2(140, 140), null));
+        Host.Set(mah, "imagenHabilidad", UIImage("AbilityImage", banner.transform, new Vector2(-260, 0), new Vector2(140, 140), Color.white));
         Host.Set(mah, "nombreJugador", GameText("AbilityPlayerName", banner.transform, new Vector2(60, 40), ""));
         Host.Set(mah, "nombreHabilidad", GameText("AbilityName", banner.transform, new Vector2(60, -40), ""));
         mm.managerAnimacionHabilidades = mah;
@@ -140,25 +133,27 @@ public static partial class Scenes
 
         // ---- touch controls: shown from the kick-off (MatchManager.StartMatch)
         var inGame = Node("InGameUI", canvas);
-        Stretch(inGame.transform);
+        Stretch(inGame);
         inGame.SetActive(false);
         Host.Set(mm, "inGameUI", inGame);
-        var stick = GameImage("Joystick", inGame.transform, new Vector2(-700, -300), new Vector2(300, 300), GameSpr("joystick")).gameObject.AddComponent<FixedJoystick>();
+        var stick = UIImage("Joystick", inGame.transform, new Vector2(-700, -300), new Vector2(300, 300), Color.white, GameSpr("joystick")).gameObject.AddComponent<FixedJoystick>();
         var buttons = Node("ActionButtons", inGame.transform);
-        Stretch(buttons.transform);
+        Stretch(buttons);
         mm.jostic = stick.gameObject;
         mm.buttons = buttons;
+        Vector2 buttonSize = new Vector2(180, 90);
+        Sprite buttonSprite = GameSpr("button");
         var ptbGo = new GameObject("TouchControls");
         var ptb = ptbGo.AddComponent<PlayerTouchButtons>();
         ptb.joystickPlayer = stick;
-        ptb.ShootBtn = GameButton("ShootButton", buttons.transform, new Vector2(800, -350), "Tiro", null);
-        ptb.SwitchBtn = GameButton("SwitchButton", buttons.transform, new Vector2(580, -420), "Pase", null);
-        ptb.RunBtn = GameButton("RunButton", buttons.transform, new Vector2(800, -170), "Correr", null);
-        ptb.SpecialBtn = GameButton("SpecialButton", buttons.transform, new Vector2(580, -240), "Habilidad", null);
+        ptb.ShootBtn = UIButton("ShootButton", buttons.transform, new Vector2(800, -350), buttonSize, "Tiro", Color.white, buttonSprite);
+        ptb.SwitchBtn = UIButton("SwitchButton", buttons.transform, new Vector2(580, -420), buttonSize, "Pase", Color.white, buttonSprite);
+        ptb.RunBtn = UIButton("RunButton", buttons.transform, new Vector2(800, -170), buttonSize, "Correr", Color.white, buttonSprite);
+        ptb.SpecialBtn = UIButton("SpecialButton", buttons.transform, new Vector2(580, -240), buttonSize, "Habilidad", Color.white, buttonSprite);
         var hab = ptb.SpecialBtn.gameObject.AddComponent<Habilidad>();
         hab.btn = ptb.SpecialBtn;
         hab.Carga = ptb.SpecialBtn.gameObject.AddComponent<Temporizador>();
-        var meterImg = GameImage("SpecialMeter", ptb.SpecialBtn.transform, new Vector2(0, -70), new Vector2(180, 20), GameSpr("meter"));
+        var meterImg = UIImage("SpecialMeter", ptb.SpecialBtn.transform, new Vector2(0, -70), new Vector2(180, 20), Color.white, GameSpr("meter"));
         meterImg.type = Image.Type.Filled; meterImg.fillAmount = 0f; meterImg.raycastTarget = false;
         hab.Carga.MeterScrip = meterImg.gameObject.AddComponent<MeterScript>();
         Host.Set(hab.Carga.MeterScrip, "fillImage", meterImg);
@@ -169,7 +164,6 @@ public static partial class Scenes
         pi.actions.Add("Switch").AddBinding(KeyCode.K).performed += ptb.Switch;
         pi.actions.Add("Run").AddBinding(KeyCode.L).performed += ptb.Run;
         pi.actions.Add("Special").AddBinding(KeyCode.Q).performed += ptb.Special;
-        ptb.playerInput = pi;
 
         // ---- abilities
         var hm = new GameObject("Habilidades_Manager").AddComponent<Habilidades_Manager>();
@@ -191,8 +185,8 @@ public static partial class Scenes
         foreach (GameObject g in new[] { icon.iconoCirculo, icon.iconoTriangulo, icon.iconoDireccion, icon.slider.gameObject }) g.SetActive(false);
 
         // ---- start panel: lineups, test cards and the start button
-        var start = GameImage("StartPanel", canvas, Vector2.zero, Vector2.zero, GameSpr("start-bg"));
-        Stretch(start.transform);
+        var start = UIImage("StartPanel", canvas, Vector2.zero, Vector2.zero, Color.white, GameSpr("start-bg"));
+        Stretch(start.gameObject);
         mm.panelInicio = start.gameObject;
         var ttm = start.gameObject.AddComponent<TestTeamManager>();
         TestPlayerDisplay[] Lineup(string name, float xMin)
@@ -201,7 +195,7 @@ public static partial class Scenes
             side.anchorMin = new Vector2(xMin, 0.45f); side.anchorMax = new Vector2(xMin + 0.4f, 0.95f); side.sizeDelta = Vector2.zero;
             return Enumerable.Range(1, 5).Select(i =>
             {
-                var d = GameImage(name + "_" + i, side, Vector2.zero, new Vector2(90, 90), null).gameObject.AddComponent<TestPlayerDisplay>();
+                var d = UIImage(name + "_" + i, side, Vector2.zero, new Vector2(90, 90), Color.white).gameObject.AddComponent<TestPlayerDisplay>();
                 Host.Set(d, "playerImage", d.GetComponent<Image>());
                 Host.Set(d, "playerText", GameText(name + "_" + i + "Name", d.transform, new Vector2(0, -60), ""));
                 return d;
@@ -213,10 +207,10 @@ public static partial class Scenes
         Host.Set(trc, "cardList", cards.ToList());
         Host.Set(trc, "cardDisplays", Enumerable.Range(1, 3).Select(i =>
         {
-            var bg = GameImage("Card" + i, start.transform, new Vector2(-900 + 450 * i, -250), new Vector2(420, 250), GameSpr("card-bg"));
+            var bg = UIImage("Card" + i, start.transform, new Vector2(-900 + 450 * i, -250), new Vector2(420, 250), Color.white, GameSpr("card-bg"));
             var d = bg.gameObject.AddComponent<TestCardDisplay>();
             Host.Set(d, "bg", bg);
-            Host.Set(d, "imageCard", GameImage("Card" + i + "Image", bg.transform, new Vector2(-140, 40), new Vector2(120, 140), null));
+            Host.Set(d, "imageCard", UIImage("Card" + i + "Image", bg.transform, new Vector2(-140, 40), new Vector2(120, 140), Color.white));
             Host.Set(d, "nameText", GameText("Card" + i + "Name", bg.transform, new Vector2(60, 95), ""));
             Host.Set(d, "descriptionText", GameText("Card" + i + "Description", bg.transform, new Vector2(60, 50), ""));
             Host.Set(d, "positionText", GameText("Card" + i + "Position", bg.transform, new Vector2(60, 10), ""));
@@ -224,33 +218,37 @@ public static partial class Scenes
             Host.Set(d, "rarityText", GameText("Card" + i + "Rarity", bg.transform, new Vector2(-140, -60), ""));
             var icons = Node("Card" + i + "Icons", bg.transform);
             foreach (string p in new[] { "dl", "mc", "df", "pt" })
-                GameImage("Card" + i + "Icon-" + p, icons.transform, new Vector2(-180, 100), new Vector2(40, 40), GameSpr("icon-" + p)).gameObject.SetActive(false);
+                UIImage("Card" + i + "Icon-" + p, icons.transform, new Vector2(-180, 100), new Vector2(40, 40), Color.white, GameSpr("icon-" + p)).gameObject.SetActive(false);
             Host.Set(d, "icons", icons);
-            GameButton("AddCard" + i, bg.transform, new Vector2(60, -95), "Agregar", d.AgregarCartaAlEquipo);
+            UIButton("AddCard" + i, bg.transform, new Vector2(60, -95), buttonSize, "Agregar", Color.white, buttonSprite).onClick.AddListener(d.AgregarCartaAlEquipo);
             return d;
         }).ToArray());
-        var startBtn = GameButton("StartButton", start.transform, new Vector2(0, -470), "Jugar", mm.StartMatch);
+        var startBtn = UIButton("StartButton", start.transform, new Vector2(0, -470), buttonSize, "Jugar", Color.white, buttonSprite);
+        startBtn.onClick.AddListener(mm.StartMatch);
         startBtn.onClick.AddListener(mm.PlayMatchBGM);
         startBtn.onClick.AddListener(() => start.gameObject.SetActive(false));
 
         // ---- game-over panel
-        var over = GameImage("GameOverPanel", canvas, Vector2.zero, Vector2.zero, null);
-        Stretch(over.transform);
+        var over = UIImage("GameOverPanel", canvas, Vector2.zero, Vector2.zero, Color.white);
+        Stretch(over.gameObject);
         var gou = over.gameObject.AddComponent<GameOverUI>();
         Host.Set(gou, "BG", over);
         Host.Set(gou, "VictoryBG", GameSpr("victory-bg"));
         Host.Set(gou, "DefeatBG", GameSpr("defeat-bg"));
-        Host.Set(gou, "extraBG", new[] { GameImage("GameOverBorderLeft", over.transform, new Vector2(-900, 0), new Vector2(120, 1080), null),
-                                         GameImage("GameOverBorderRight", over.transform, new Vector2(900, 0), new Vector2(120, 1080), null) });
+        Host.Set(gou, "extraBG", new[] { UIImage("GameOverBorderLeft", over.transform, new Vector2(-900, 0), new Vector2(120, 1080), Color.white),
+                                         UIImage("GameOverBorderRight", over.transform, new Vector2(900, 0), new Vector2(120, 1080), Color.white) });
         var title = Node("Title", over.transform); GameText("TitleText", title.transform, new Vector2(0, 380), "");
         var points = Node("Points", over.transform); GameText("PointsText", points.transform, new Vector2(0, 280), "");
         Host.Set(gou, "titleText", title);
         Host.Set(gou, "pointsText", points);
         Host.Set(gou, "Team", Enumerable.Range(1, 5).Select(i =>
-            GameImage("GameOverChar" + i, over.transform, new Vector2(-600 + 200 * i, 0), new Vector2(160, 160), null).gameObject.AddComponent<CustomAnimator>()).ToArray());
-        GameButton("RematchButton", over.transform, new Vector2(-400, -400), "Revancha", mm.Revancha).onClick.AddListener(() => { over.gameObject.SetActive(false); mm.StartMatch(); });
-        GameButton("ReplayButton", over.transform, new Vector2(0, -400), "Jugar de nuevo", mm.CargarScena);
-        GameButton("MenuButton", over.transform, new Vector2(400, -400), "Menú", mm.RegresarAlMenu);
+            UIImage("GameOverChar" + i, over.transform, new Vector2(-600 + 200 * i, 0), new Vector2(160, 160), Color.white).gameObject.AddComponent<CustomAnimator>()).ToArray());
+        var rematch = UIButton("RematchButton", over.transform, new Vector2(-400, -400), buttonSize, "Revancha", Color.white, buttonSprite);
+        rematch.onClick.AddListener(mm.Revancha);
+        // Revancha leaves the timer stopped and the in-game UI hidden: the match restarts as the start button does it
+        rematch.onClick.AddListener(() => { over.gameObject.SetActive(false); mm.StartMatch(); });
+        UIButton("ReplayButton", over.transform, new Vector2(0, -400), buttonSize, "Jugar de nuevo", Color.white, buttonSprite).onClick.AddListener(mm.CargarScena);
+        UIButton("MenuButton", over.transform, new Vector2(400, -400), buttonSize, "Menú", Color.white, buttonSprite).onClick.AddListener(mm.RegresarAlMenu);
         over.gameObject.SetActive(false);
         mm.panelReinicio = over.gameObject;
 
@@ -276,40 +274,10 @@ public static partial class Scenes
         return sr;
     }
 
-    static void Stretch(Transform t)
-    {
-        var rt = (RectTransform)t;
-        rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one; rt.sizeDelta = Vector2.zero;
-    }
-
-    static Image GameImage(string name, Transform parent, Vector2 pos, Vector2 size, Sprite sprite)
-    {
-        var img = UI<Image>(name, parent, pos, size);
-        img.sprite = sprite;
-        return img;
-    }
-
     static Text GameText(string name, Transform parent, Vector2 pos, string text)
     {
         var t = UI<Text>(name, parent, pos, new Vector2(300, 60));
         t.text = text; t.raycastTarget = false;
         return t;
-    }
-
-    static TextMeshProUGUI GameTMP(string name, Transform parent, Vector2 pos, string text)
-    {
-        var t = UI<TextMeshProUGUI>(name, parent, pos, new Vector2(200, 60));
-        t.text = text; t.raycastTarget = false;
-        return t;
-    }
-
-    static Button GameButton(string name, Transform parent, Vector2 pos, string label, UnityAction onClick)
-    {
-        var img = GameImage(name, parent, pos, new Vector2(180, 90), GameSpr("button"));
-        var b = img.gameObject.AddComponent<Button>();
-        b.targetGraphic = img;
-        if (onClick != null) b.onClick.AddListener(onClick);
-        GameText(name + "Label", img.transform, Vector2.zero, label);
-        return b;
     }
 }

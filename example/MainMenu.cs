@@ -1,7 +1,6 @@
 // The MainMenu scene, built in code as its scene file would hold it: the managers, the transition canvas, and a
 // 1920x1080 canvas with the menu pages (home, settings, exit), their indicator and the team panel
 // (example/MainMenuTeam.cs).
-using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -9,6 +8,8 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    static readonly Color menuButtonColor = new Color(0.2f, 0.2f, 0.25f);
+
     public static void MainMenu()
     {
         GameManager gm = PrototypeGameManager();
@@ -18,24 +19,19 @@ public static partial class Scenes
         Node("TeamDataHolder").AddComponent<TeamDataHolder>();
         Node("EventSystem").AddComponent<EventSystem>();
 
-        var audio = Node("AudioManager").AddComponent<AudioManager>();
-        audio.bgmSource = Node("BGMSource", audio.transform).AddComponent<AudioSource>();
-        audio.sfxSource = Node("SFXSource", audio.transform).AddComponent<AudioSource>();
-        audio.bgmSource.playOnAwake = audio.sfxSource.playOnAwake = false;
-        audio.startMusicClip = Resources.Load<AudioClip>("Audio/MainMenuTheme");
-        Host.Set(audio, "soundFXObject", Host.MakePrefab(Node("SoundFXObject").AddComponent<AudioSource>()));
+        Audio(Resources.Load<AudioClip>("Audio/MainMenuTheme"));
 
         var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        var safe = MenuStretch(Node("SafeArea", canvas.transform));
+        var safe = Stretch(Node("SafeArea", canvas.transform));
         safe.gameObject.AddComponent<SafeArea>();
 
         // The pages: a horizontal ScrollRect of three screens, swiped by PageSwiper.
-        var pagesRT = MenuStretch(Node("Pages", safe));
+        var pagesRT = Stretch(Node("Pages", safe));
         pagesRT.gameObject.AddComponent<Image>().color = new Color(0.1f, 0.3f, 0.15f);
         var pagesSR = pagesRT.gameObject.AddComponent<ScrollRect>();
         pagesSR.vertical = false;
         pagesSR.movementType = ScrollRect.MovementType.Clamped;
-        pagesSR.viewport = MenuStretch(Node("PagesViewport", pagesRT));
+        pagesSR.viewport = Stretch(Node("PagesViewport", pagesRT));
         var content = (RectTransform)Node("PagesContent", pagesSR.viewport).transform;
         content.anchorMin = Vector2.zero; content.anchorMax = new Vector2(0f, 1f); content.pivot = new Vector2(0f, 0.5f);
         content.sizeDelta = new Vector2(3 * 1920, 0f);
@@ -54,10 +50,10 @@ public static partial class Scenes
         // Home: the team's sprites, the team button and Play.
         var display = UI<MenuTeamDisplay>("TeamDisplay", pages[0], new Vector2(0f, 120f), new Vector2(1200f, 300f));
         var teamImages = new Image[5];
-        for (int i = 0; i < 5; i++) teamImages[i] = MenuImage("TeamDisplay" + (i + 1), display.transform, new Vector2(-480f + 240f * i, 0f), new Vector2(200f, 280f), Color.white);
+        for (int i = 0; i < 5; i++) teamImages[i] = UIImage("TeamDisplay" + (i + 1), display.transform, new Vector2(-480f + 240f * i, 0f), new Vector2(200f, 280f), Color.white);
         Host.Set(display, "playerImages", teamImages);
-        Button teamButton = MenuButton("TeamButton", pages[0], new Vector2(-250f, -250f), new Vector2(400f, 140f), "Equipo");
-        Button playButton = MenuButton("PlayButton", pages[0], new Vector2(250f, -250f), new Vector2(400f, 140f), "Jugar");
+        Button teamButton = UIButton("TeamButton", pages[0], new Vector2(-250f, -250f), new Vector2(400f, 140f), "Equipo", menuButtonColor);
+        Button playButton = UIButton("PlayButton", pages[0], new Vector2(250f, -250f), new Vector2(400f, 140f), "Jugar", menuButtonColor);
 
         // Settings: the BGM and SFX volumes (0-100) into the mixer.
         var settings = pages[1].gameObject.AddComponent<Settings>();
@@ -65,14 +61,14 @@ public static partial class Scenes
         Host.Set(settings, "bgmSld", MenuSlider("BGMSlider", pages[1], new Vector2(0f, 150f), "Música"));
         Host.Set(settings, "sfxSld", MenuSlider("SFXSlider", pages[1], new Vector2(0f, -150f), "Efectos"));
 
-        MenuButton("ExitButton", pages[2], Vector2.zero, new Vector2(400f, 140f), "Salir").onClick.AddListener(loader.ExitGame);
+        UIButton("ExitButton", pages[2], Vector2.zero, new Vector2(400f, 140f), "Salir", menuButtonColor).onClick.AddListener(loader.ExitGame);
 
         // The page indicator: a dot per page and the indicator that slides between them.
         var indicatorBar = UI<RectTransform>("PageIndicator", safe, new Vector2(0f, -480f), new Vector2(300f, 60f));
         var dots = new RectTransform[3];
-        for (int i = 0; i < 3; i++) dots[i] = MenuImage("Dot" + (i + 1), indicatorBar, new Vector2(-80f + 80f * i, 0f), new Vector2(30f, 30f), Color.gray).rectTransform;
+        for (int i = 0; i < 3; i++) dots[i] = UIImage("Dot" + (i + 1), indicatorBar, new Vector2(-80f + 80f * i, 0f), new Vector2(30f, 30f), Color.gray).rectTransform;
         var swiper = pagesRT.gameObject.AddComponent<PageSwiper>();
-        Host.Set(swiper, "indicatorRT", MenuImage("Indicator", indicatorBar, dots[0].anchoredPosition, new Vector2(40f, 40f), Color.white).rectTransform);
+        Host.Set(swiper, "indicatorRT", UIImage("Indicator", indicatorBar, dots[0].anchoredPosition, new Vector2(40f, 40f), Color.white).rectTransform);
         Host.Set(swiper, "dotRTsArray", dots);
         Host.Set(swiper, "maxPage", 3);
         Host.Set(swiper, "tweenTime", 0.3f);
@@ -88,59 +84,27 @@ public static partial class Scenes
         // The transition: its own canvas over the menu, kept between scenes, covering the screen at start.
         var tCanvas = new GameObject("TransitionCanvas", typeof(RectTransform), typeof(Canvas));
         tCanvas.GetComponent<Canvas>().sortingOrder = 100;
-        var container = MenuStretch(Node("Container", tCanvas.transform));
+        var container = Stretch(Node("Container", tCanvas.transform));
         var cover = container.gameObject.AddComponent<Image>();
         cover.color = Color.black;
-        Image pattern = MenuImage("Pattern", container, Vector2.zero, new Vector2(1920f, 1080f), new Color(1f, 1f, 1f, 0.2f));
+        Image pattern = UIImage("Pattern", container, Vector2.zero, new Vector2(1920f, 1080f), new Color(1f, 1f, 1f, 0.2f));
         pattern.material = new Material { name = "PatternMaterial" };
-        Image icon = MenuImage("Icon", container, new Vector2(0f, 60f), new Vector2(200f, 200f), Color.white);
+        Image icon = UIImage("Icon", container, new Vector2(0f, 60f), new Vector2(200f, 200f), Color.white);
         icon.raycastTarget = pattern.raycastTarget = false;
         var transition = tCanvas.AddComponent<SceneTransitionManager>();
         Host.Set(transition, "Container", container.gameObject);
         Host.Set(transition, "Icon", icon);
         Host.Set(transition, "Pattern", pattern);
         Host.Set(transition, "Images", new[] { cover, pattern, icon });
-        Host.Set(transition, "Text", new[] { MenuText("LoadingText", container, new Vector2(0f, -150f), new Vector2(600f, 80f), "Cargando...") });
+        Host.Set(transition, "Text", new[] { UIText("LoadingText", container, new Vector2(0f, -150f), new Vector2(600f, 80f), "Cargando...") });
         Host.Set(transition, "fadeRate", 1f);
     }
 
-    // ------------------------------------------------------------ UI helpers of the menu
-    static RectTransform MenuStretch(GameObject go)
-    {
-        var rt = (RectTransform)(go.transform as RectTransform ?? go.AddComponent<RectTransform>());
-        rt.anchorMin = Vector2.zero; rt.anchorMax = Vector2.one;
-        rt.offsetMin = rt.offsetMax = Vector2.zero;
-        return rt;
-    }
-
-    static Image MenuImage(string name, Transform parent, Vector2 pos, Vector2 size, Color color)
-    {
-        Image image = UI<Image>(name, parent, pos, size);
-        image.color = color;
-        return image;
-    }
-
-    static TextMeshProUGUI MenuText(string name, Transform parent, Vector2 pos, Vector2 size, string text = "")
-    {
-        TextMeshProUGUI t = UI<TextMeshProUGUI>(name, parent, pos, size);
-        t.text = text;
-        t.raycastTarget = false;
-        return t;
-    }
-
-    static Button MenuButton(string name, Transform parent, Vector2 pos, Vector2 size, string label)
-    {
-        Image image = MenuImage(name, parent, pos, size, new Color(0.2f, 0.2f, 0.25f));
-        var button = image.gameObject.AddComponent<Button>();
-        button.targetGraphic = image;
-        MenuStretch(MenuText("Label", image.transform, Vector2.zero, Vector2.zero, label).gameObject);
-        return button;
-    }
-
+    // A volume slider of the settings page, with its label.
     static Slider MenuSlider(string name, Transform parent, Vector2 pos, string label)
     {
-        MenuText(name + "Label", parent, pos + new Vector2(-650f, 0f), new Vector2(300f, 80f), label);
-        Image track = MenuImage(name, parent, pos, new Vector2(800f, 60f), Color.gray);
+        UIText(name + "Label", parent, pos + new Vector2(-650f, 0f), new Vector2(300f, 80f), label);
+        Image track = UIImage(name, parent, pos, new Vector2(800f, 60f), Color.gray);
         var slider = track.gameObject.AddComponent<Slider>();
         slider.targetGraphic = track;
         slider.maxValue = 100f;

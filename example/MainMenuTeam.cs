@@ -24,25 +24,25 @@ public static partial class Scenes
 
     static TeamPanel MenuTeamPanel(Transform parent, UIManager uiManager, MenuTeamDisplay display)
     {
-        var panelRT = MenuStretch(Node("TeamPanel", parent));
+        var panelRT = Stretch(Node("TeamPanel", parent));
         var panel = panelRT.gameObject.AddComponent<TeamPanel>();
         Host.Set(panel, "cardDatabase", Resources.Load<PlayerCardDatabase>("PlayerCardDatabase"));
         panel.cardPrefab = MenuCardPrefab();
 
-        Image windowImage = MenuImage("TeamWindow", panelRT, Vector2.zero, Vector2.zero, new Color(0.08f, 0.1f, 0.18f));
-        RectTransform window = MenuStretch(windowImage.gameObject);
+        Image windowImage = UIImage("TeamWindow", panelRT, Vector2.zero, Vector2.zero, new Color(0.08f, 0.1f, 0.18f));
+        RectTransform window = Stretch(windowImage.gameObject);
 
         // Top bar: tabs, the tactic's names, close.
         var tacticInfo = UI<TacticInfo>("TacticInfo", window, new Vector2(0f, 450f), new Vector2(500f, 140f));
-        Host.Set(tacticInfo, "formationNameText", MenuText("FormationName", tacticInfo.transform, new Vector2(0f, 30f), new Vector2(500f, 60f)));
-        Host.Set(tacticInfo, "styleNameText", MenuText("StyleName", tacticInfo.transform, new Vector2(0f, -30f), new Vector2(500f, 50f)));
-        Button close = MenuButton("CloseTeamButton", window, new Vector2(860f, 450f), new Vector2(120f, 100f), "X");
+        Host.Set(tacticInfo, "formationNameText", UIText("FormationName", tacticInfo.transform, new Vector2(0f, 30f), new Vector2(500f, 60f)));
+        Host.Set(tacticInfo, "styleNameText", UIText("StyleName", tacticInfo.transform, new Vector2(0f, -30f), new Vector2(500f, 50f)));
+        Button close = UIButton("CloseTeamButton", window, new Vector2(860f, 450f), new Vector2(120f, 100f), "X", menuButtonColor);
         close.onClick.AddListener(() => uiManager.ClosePanel(window.gameObject));
         close.onClick.AddListener(display.UpdateDisplay);
 
         // The pitch: five team slots in the formation's places.
-        RectTransform teamArea = MenuStretch(Node("TeamArea", window));
-        var teamCards = MenuImage("TeamCards", teamArea, new Vector2(-480f, -80f), new Vector2(840f, 800f), new Color(0.15f, 0.45f, 0.2f)).gameObject.AddComponent<TeamCards>();
+        RectTransform teamArea = Stretch(Node("TeamArea", window));
+        var teamCards = UIImage("TeamCards", teamArea, new Vector2(-480f, -80f), new Vector2(840f, 800f), new Color(0.15f, 0.45f, 0.2f)).gameObject.AddComponent<TeamCards>();
         teamCards.slotsArray = new CardSlot[5];
         float[] balanced = menuFormations[TacticType.Balanced];
         for (int i = 0; i < 5; i++)
@@ -76,23 +76,23 @@ public static partial class Scenes
         panel.teamFormation = formation;
 
         // Players tab: the position buttons and the bench, a scroll view of a section per position.
-        RectTransform playersTab = MenuStretch(Node("PlayersTab", window));
+        RectTransform playersTab = Stretch(Node("PlayersTab", window));
         var positionButtons = UI<PositionButtons>("PositionButtons", playersTab, new Vector2(0f, -80f), new Vector2(120f, 480f));
         var positionEntries = new PositionButtons.PositionButton[4];
         for (int i = 0; i < 4; i++)
         {
             string key = menuSections[i].GetKey().ToUpper();
             positionEntries[i] = new PositionButtons.PositionButton { position = menuSections[i],
-                positionButton = MenuButton(key + "Button", positionButtons.transform, new Vector2(0f, 180f - 120f * i), new Vector2(100f, 100f), key) };
+                positionButton = UIButton(key + "Button", positionButtons.transform, new Vector2(0f, 180f - 120f * i), new Vector2(100f, 100f), key, menuButtonColor) };
         }
         Host.Set(positionButtons, "positionButtonsArray", positionEntries);
 
-        var benchImage = MenuImage("BenchCards", playersTab, new Vector2(480f, -80f), new Vector2(800f, 800f), new Color(0.12f, 0.14f, 0.24f));
+        var benchImage = UIImage("BenchCards", playersTab, new Vector2(480f, -80f), new Vector2(800f, 800f), new Color(0.12f, 0.14f, 0.24f));
         var bench = benchImage.gameObject.AddComponent<BenchCards>();
         var benchSR = bench.GetComponent<ScrollRect>();
         benchSR.horizontal = false;
         benchSR.movementType = ScrollRect.MovementType.Clamped;
-        benchSR.viewport = MenuStretch(Node("BenchViewport", bench.transform));
+        benchSR.viewport = Stretch(Node("BenchViewport", bench.transform));
         var benchContent = (RectTransform)Node("BenchContent", benchSR.viewport).transform;
         benchContent.anchorMin = new Vector2(0f, 1f); benchContent.anchorMax = Vector2.one; benchContent.pivot = new Vector2(0.5f, 1f);
         benchContent.sizeDelta = Vector2.zero;
@@ -108,14 +108,14 @@ public static partial class Scenes
             ((RectTransform)section.transform).sizeDelta = new Vector2(800f, 0f);
             section.position = menuSections[i];
             section.slotsList = new List<CardSlot>();
-            MenuText(menuSections[i] + "Title", section.transform, Vector2.zero, new Vector2(800f, 50f), menuSectionTitles[i]);
+            UIText(menuSections[i] + "Title", section.transform, Vector2.zero, new Vector2(800f, 50f), menuSectionTitles[i]);
             section.slotsRT = (RectTransform)Node(menuSections[i] + "Slots", section.transform).transform;
             section.slotsRT.sizeDelta = new Vector2(800f, 0f);
             var grid = section.slotsRT.gameObject.AddComponent<GridLayoutGroup>();
             grid.cellSize = new Vector2(140f, 200f);
             grid.spacing = new Vector2(20f, 20f);
             section.slotsRT.gameObject.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
-            var noPlayers = MenuText(menuSections[i] + "NoPlayers", section.transform, Vector2.zero, new Vector2(800f, 60f), "Sin jugadores");
+            var noPlayers = UIText(menuSections[i] + "NoPlayers", section.transform, Vector2.zero, new Vector2(800f, 60f), "Sin jugadores");
             noPlayers.gameObject.SetActive(false);
             Host.Set(section, "noPlayersGO", noPlayers.gameObject);
             sections[i] = section;
@@ -127,23 +127,22 @@ public static partial class Scenes
         panel.benchCards = bench;
 
         // Formations tab: a button per tactic.
-        RectTransform formationsTab = MenuStretch(Node("FormationsTab", window));
+        RectTransform formationsTab = Stretch(Node("FormationsTab", window));
         var formationButtons = formationsTab.gameObject.AddComponent<FormationButtons>();
         var formationEntries = new List<FormationButtons.FormationButton>();
         foreach (TacticType t in menuFormations.Keys)
             formationEntries.Add(new FormationButtons.FormationButton { tacticType = t,
-                formationButton = MenuButton(t + "Button", formationsTab, new Vector2(480f, 270f - 150f * formationEntries.Count), new Vector2(500f, 120f), t.GetFormationName() + " " + t.GetStyleName()) });
+                formationButton = UIButton(t + "Button", formationsTab, new Vector2(480f, 270f - 150f * formationEntries.Count), new Vector2(500f, 120f), t.GetFormationName() + " " + t.GetStyleName(), menuButtonColor) });
         Host.Set(formationButtons, "formationButtonsArray", formationEntries.ToArray());
 
         var tabs = Node("Tabs", window).AddComponent<TabSelector>();
         Host.Set(tabs, "playersTabGO", playersTab.gameObject);
         Host.Set(tabs, "formationsTabGO", formationsTab.gameObject);
-        Host.Set(tabs, "playersButton", MenuButton("PlayersTabButton", window, new Vector2(-760f, 450f), new Vector2(260f, 100f), "Jugadores"));
-        Host.Set(tabs, "formationsButton", MenuButton("FormationsTabButton", window, new Vector2(-480f, 450f), new Vector2(260f, 100f), "Formaciones"));
-        Host.Set(tabs, "currentType", TabType.Players);
+        Host.Set(tabs, "playersButton", UIButton("PlayersTabButton", window, new Vector2(-760f, 450f), new Vector2(260f, 100f), "Jugadores", menuButtonColor));
+        Host.Set(tabs, "formationsButton", UIButton("FormationsTabButton", window, new Vector2(-480f, 450f), new Vector2(260f, 100f), "Formaciones", menuButtonColor));
 
         panel.cardInfoPanel = MenuCardInfoPanel(window);
-        GameObject overlay = MenuStretch(MenuImage("FocusOverlay", window, Vector2.zero, Vector2.zero, new Color(0f, 0f, 0f, 0.6f)).gameObject).gameObject;
+        GameObject overlay = Stretch(UIImage("FocusOverlay", window, Vector2.zero, Vector2.zero, new Color(0f, 0f, 0f, 0.6f)).gameObject).gameObject;
         overlay.SetActive(false);
         panel.cardChangePanel = MenuCardChangePanel(window, overlay, teamCards.transform, teamArea, positionButtons.transform, bench.transform, playersTab);
         return panel;
@@ -157,7 +156,7 @@ public static partial class Scenes
         Image border = go.AddComponent<Image>();
         border.color = new Color(1f, 1f, 1f, 0.3f);
         var slot = go.AddComponent<CardSlot>();
-        slot.slotRT = MenuStretch(Node("CardHolder", go.transform));
+        slot.slotRT = Stretch(Node("CardHolder", go.transform));
         Host.Set(slot, "borderImage", border);
         return slot;
     }
@@ -171,13 +170,13 @@ public static partial class Scenes
         var card = go.AddComponent<PlayerCard>();
         card.rt = rt;
         Host.Set(card, "rarityBGImage", bg);
-        Host.Set(card, "portraitImage", MenuImage("Portrait", rt, new Vector2(0f, 15f), new Vector2(120f, 110f), Color.white));
-        Host.Set(card, "averageText", MenuText("Average", rt, new Vector2(-40f, 80f), new Vector2(50f, 36f)));
-        Host.Set(card, "positionText", MenuText("Position", rt, new Vector2(40f, 80f), new Vector2(50f, 36f)));
-        Host.Set(card, "nameText", MenuText("Name", rt, new Vector2(0f, -58f), new Vector2(130f, 30f)));
-        Host.Set(card, "levelText", MenuText("Level", rt, new Vector2(-40f, -85f), new Vector2(50f, 26f)));
-        Host.Set(card, "copiesText", MenuText("Copies", rt, new Vector2(40f, -85f), new Vector2(60f, 26f)));
-        card.dragRangeRT = MenuStretch(MenuImage("DragRange", rt, Vector2.zero, Vector2.zero, new Color(0f, 0f, 0f, 0f)).gameObject);
+        Host.Set(card, "portraitImage", UIImage("Portrait", rt, new Vector2(0f, 15f), new Vector2(120f, 110f), Color.white));
+        Host.Set(card, "averageText", UIText("Average", rt, new Vector2(-40f, 80f), new Vector2(50f, 36f)));
+        Host.Set(card, "positionText", UIText("Position", rt, new Vector2(40f, 80f), new Vector2(50f, 36f)));
+        Host.Set(card, "nameText", UIText("Name", rt, new Vector2(0f, -58f), new Vector2(130f, 30f)));
+        Host.Set(card, "levelText", UIText("Level", rt, new Vector2(-40f, -85f), new Vector2(50f, 26f)));
+        Host.Set(card, "copiesText", UIText("Copies", rt, new Vector2(40f, -85f), new Vector2(60f, 26f)));
+        card.dragRangeRT = Stretch(UIImage("DragRange", rt, Vector2.zero, Vector2.zero, new Color(0f, 0f, 0f, 0f)).gameObject);
         Host.Set(card, "dragSmoothSpeed", 15f);
         Host.Set(card, "gestureThreshold", 15f);
         Host.Set(card, "verticalDominanceRatio", 1.5f);
@@ -186,27 +185,27 @@ public static partial class Scenes
 
     static CardInfoPanel MenuCardInfoPanel(Transform window)
     {
-        var root = MenuStretch(MenuImage("CardInfoPanel", window, Vector2.zero, Vector2.zero, new Color(0.05f, 0.05f, 0.1f, 0.95f)).gameObject);
+        var root = Stretch(UIImage("CardInfoPanel", window, Vector2.zero, Vector2.zero, new Color(0.05f, 0.05f, 0.1f, 0.95f)).gameObject);
         var info = root.gameObject.AddComponent<CardInfoPanel>();
-        Image rarity = MenuImage("InfoRarityBG", root, new Vector2(-560f, -20f), new Vector2(440f, 640f), Color.white);
+        Image rarity = UIImage("InfoRarityBG", root, new Vector2(-560f, -20f), new Vector2(440f, 640f), Color.white);
         Host.Set(info, "rarityBGImage", rarity);
-        Host.Set(info, "characterImage", MenuImage("InfoCharacter", rarity.transform, Vector2.zero, new Vector2(400f, 600f), Color.white));
-        string[] fields = { "nameText", "positionText", "averageText", "levelText", "copiesText", "rarityText", "abilityText", "preferredFootText", "heightText" };
-        for (int i = 0; i < fields.Length; i++)
-            Host.Set(info, fields[i], MenuText("Info" + char.ToUpper(fields[i][0]) + fields[i].Substring(1, fields[i].Length - 5), root,
-                new Vector2(-120f + 260f * (i % 3), 380f - 70f * (i / 3)), new Vector2(250f, 60f)));
+        Host.Set(info, "characterImage", UIImage("InfoCharacter", rarity.transform, Vector2.zero, new Vector2(400f, 600f), Color.white));
+        var texts = new[] { ("nameText", "InfoName"), ("positionText", "InfoPosition"), ("averageText", "InfoAverage"), ("levelText", "InfoLevel"),
+            ("copiesText", "InfoCopies"), ("rarityText", "InfoRarity"), ("abilityText", "InfoAbility"), ("preferredFootText", "InfoPreferredFoot"), ("heightText", "InfoHeight") };
+        for (int i = 0; i < texts.Length; i++)
+            Host.Set(info, texts[i].Item1, UIText(texts[i].Item2, root, new Vector2(-120f + 260f * (i % 3), 380f - 70f * (i / 3)), new Vector2(250f, 60f)));
         var stats = new TMPro.TextMeshProUGUI[8];
         for (int i = 0; i < 8; i++)
         {
             Vector2 p = new Vector2(-120f + 420f * (i / 4), 100f - 60f * (i % 4));
-            MenuText("Info" + menuStatNames[i] + "Label", root, p, new Vector2(250f, 50f), menuStatNames[i]);
-            stats[i] = MenuText("Info" + menuStatNames[i], root, p + new Vector2(200f, 0f), new Vector2(100f, 50f));
+            UIText("Info" + menuStatNames[i] + "Label", root, p, new Vector2(250f, 50f), menuStatNames[i]);
+            stats[i] = UIText("Info" + menuStatNames[i], root, p + new Vector2(200f, 0f), new Vector2(100f, 50f));
         }
         Host.Set(info, "statTextsArray", stats);
-        Host.Set(info, "descriptionText", MenuText("InfoDescription", root, new Vector2(150f, -200f), new Vector2(900f, 120f)));
-        MenuButton("InfoCloseButton", root, new Vector2(860f, 450f), new Vector2(120f, 100f), "X").onClick.AddListener(info.ClosePanel);
-        MenuButton("UpgradeButton", root, new Vector2(0f, -400f), new Vector2(320f, 120f), "Mejorar").onClick.AddListener(info.UpgradeCard);
-        MenuButton("InfoChangeButton", root, new Vector2(400f, -400f), new Vector2(320f, 120f), "Cambiar").onClick.AddListener(info.OpenChangePanel);
+        Host.Set(info, "descriptionText", UIText("InfoDescription", root, new Vector2(150f, -200f), new Vector2(900f, 120f)));
+        UIButton("InfoCloseButton", root, new Vector2(860f, 450f), new Vector2(120f, 100f), "X", menuButtonColor).onClick.AddListener(info.ClosePanel);
+        UIButton("UpgradeButton", root, new Vector2(0f, -400f), new Vector2(320f, 120f), "Mejorar", menuButtonColor).onClick.AddListener(info.UpgradeCard);
+        UIButton("InfoChangeButton", root, new Vector2(400f, -400f), new Vector2(320f, 120f), "Cambiar", menuButtonColor).onClick.AddListener(info.OpenChangePanel);
         root.gameObject.SetActive(false);
         return info;
     }
@@ -214,7 +213,7 @@ public static partial class Scenes
     static CardChangePanel MenuCardChangePanel(Transform window, GameObject overlay, Transform teamCards, RectTransform teamArea,
         Transform positionButtons, Transform bench, RectTransform playersTab)
     {
-        var root = MenuStretch(Node("CardChangePanel", window));
+        var root = Stretch(Node("CardChangePanel", window));
         var change = root.gameObject.AddComponent<CardChangePanel>();
         Host.Set(change, "focusOverlayGO", overlay);
         Host.Set(change, "infoA", MenuChangeInfo("A", root, new Vector2(-560f, 450f)));
@@ -223,20 +222,20 @@ public static partial class Scenes
         GameObject infoBGO = infoB.rarityBGImage.gameObject;
         infoBGO.SetActive(false);
         Host.Set(change, "infoBGO", infoBGO);
-        Button changeButton = MenuButton("ChangeButton", root, new Vector2(660f, 450f), new Vector2(240f, 110f), "Cambiar");
+        Button changeButton = UIButton("ChangeButton", root, new Vector2(660f, 450f), new Vector2(240f, 110f), "Cambiar", menuButtonColor);
         changeButton.onClick.AddListener(change.ChangeCard);
         changeButton.gameObject.SetActive(false);
         Host.Set(change, "changeButton", changeButton);
-        MenuButton("CancelButton", root, new Vector2(860f, 450f), new Vector2(140f, 110f), "X").onClick.AddListener(change.CancelChangeCard);
+        UIButton("CancelButton", root, new Vector2(860f, 450f), new Vector2(140f, 110f), "X", menuButtonColor).onClick.AddListener(change.CancelChangeCard);
         Host.Set(change, "teamCardsRT", teamCards);
         Host.Set(change, "positionButtonsRT", positionButtons);
         Host.Set(change, "benchCardsRT", bench);
         Host.Set(change, "tcOriginalParentRT", teamArea);
         Host.Set(change, "pbOriginalParentRT", playersTab);
         Host.Set(change, "bcOriginalParentRT", playersTab);
-        Host.Set(change, "tcTemporaryParentRT", MenuStretch(Node("TeamCardsHolder", root)));
-        Host.Set(change, "pbTemporaryParentRT", MenuStretch(Node("PositionButtonsHolder", root)));
-        Host.Set(change, "bcTemporaryParentRT", MenuStretch(Node("BenchCardsHolder", root)));
+        Host.Set(change, "tcTemporaryParentRT", Stretch(Node("TeamCardsHolder", root)));
+        Host.Set(change, "pbTemporaryParentRT", Stretch(Node("PositionButtonsHolder", root)));
+        Host.Set(change, "bcTemporaryParentRT", Stretch(Node("BenchCardsHolder", root)));
         root.gameObject.SetActive(false);
         return change;
     }
@@ -244,21 +243,21 @@ public static partial class Scenes
     // One card's summary in the change panel (A: the first card, B: the one to swap it with).
     static CardChangePanel.CardInfo MenuChangeInfo(string s, Transform parent, Vector2 pos)
     {
-        Image box = MenuImage("ChangeInfo" + s, parent, pos, new Vector2(700f, 160f), Color.white);
+        Image box = UIImage("ChangeInfo" + s, parent, pos, new Vector2(700f, 160f), Color.white);
         Transform t = box.transform;
         var stats = new TMPro.TextMeshProUGUI[8];
         var statsGO = Node("Stats" + s, t);
-        for (int i = 0; i < 8; i++) stats[i] = MenuText(menuStatNames[i] + s, statsGO.transform, new Vector2(40f + 80f * (i % 4), 30f - 60f * (i / 4)), new Vector2(70f, 50f));
+        for (int i = 0; i < 8; i++) stats[i] = UIText(menuStatNames[i] + s, statsGO.transform, new Vector2(40f + 80f * (i % 4), 30f - 60f * (i / 4)), new Vector2(70f, 50f));
         return new CardChangePanel.CardInfo
         {
             rarityBGImage = box,
             statsGO = statsGO,
-            portraitImage = MenuImage("Portrait" + s, t, new Vector2(-290f, 0f), new Vector2(100f, 140f), Color.white),
-            nameText = MenuText("Name" + s, t, new Vector2(-130f, 40f), new Vector2(200f, 50f)),
-            positionText = MenuText("Position" + s, t, new Vector2(-180f, -30f), new Vector2(80f, 50f)),
-            averageText = MenuText("Average" + s, t, new Vector2(-90f, -30f), new Vector2(80f, 50f)),
-            levelText = MenuText("Level" + s, t, new Vector2(-180f, -65f), new Vector2(80f, 30f)),
-            copiesText = MenuText("Copies" + s, t, new Vector2(-90f, -65f), new Vector2(80f, 30f)),
+            portraitImage = UIImage("Portrait" + s, t, new Vector2(-290f, 0f), new Vector2(100f, 140f), Color.white),
+            nameText = UIText("Name" + s, t, new Vector2(-130f, 40f), new Vector2(200f, 50f)),
+            positionText = UIText("Position" + s, t, new Vector2(-180f, -30f), new Vector2(80f, 50f)),
+            averageText = UIText("Average" + s, t, new Vector2(-90f, -30f), new Vector2(80f, 50f)),
+            levelText = UIText("Level" + s, t, new Vector2(-180f, -65f), new Vector2(80f, 30f)),
+            copiesText = UIText("Copies" + s, t, new Vector2(-90f, -65f), new Vector2(80f, 30f)),
             statTextsArray = stats,
         };
     }

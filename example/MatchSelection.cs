@@ -1,5 +1,6 @@
 // The MatchSelection scene, built in code as its scene file would hold it: the player's team (left) and the rival's
 // (right), each a TeamManager with its slots, and under each a button per character that calls AgregarJugador.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -23,12 +24,16 @@ public static partial class Scenes
             Slot(tm, "portero", side + "Goalkeeper", new Vector2(0f, -220f));
             Slot(tm, "defensa", side + "Defender", new Vector2(0f, -80f));
             Slot(tm, "delantero", side + "Striker", new Vector2(0f, 200f));
+            var midSlots = new List<Image>();
+            var midTexts = new List<Text>();
             for (int i = 0; i < 2; i++)
             {
                 var (image, text) = Slot(tm, null, side + "Midfielder" + (i + 1), new Vector2(i == 0 ? -200f : 200f, 60f));
-                Host.Get<System.Collections.Generic.List<Image>>(tm, "mediocampistaSlots").Add(image);
-                Host.Get<System.Collections.Generic.List<Text>>(tm, "mediocampistaTexts").Add(text);
+                midSlots.Add(image);
+                midTexts.Add(text);
             }
+            Host.Set(tm, "mediocampistaSlots", midSlots);
+            Host.Set(tm, "mediocampistaTexts", midTexts);
             for (int i = 0; i < db.characters.Length; i++)
             {
                 PlayerCharacter pc = db.characters[i];

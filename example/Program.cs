@@ -20,9 +20,9 @@ public static class Program
             {
                 Commands.Execute(line);
             }
-            catch (ArgumentException e)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
             {
-                Console.WriteLine(e.Message);
+                Console.WriteLine($"cannot run '{line}': {e.Message}");
             }
         }
     }

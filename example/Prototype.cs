@@ -14,8 +14,9 @@ public static partial class Scenes
         return gm;
     }
 
-    // One Player prefab per card id 1..13; ids with no character in the database (3, 6, 11) have none.
-    public static Player[] PlayerPrefabs()
+    // One Player prefab per card id 1..13; ids with no character in the database (3, 6, 11) get a prefab with no
+    // character.
+    static Player[] PlayerPrefabs()
     {
         var db = Resources.Load<PlayerCardDatabase>("PlayerCardDatabase");
         var prefabs = new Player[13];
@@ -41,7 +42,7 @@ public static partial class Scenes
 
     // Three lineups (2-1-1, 1-1-2, 1-2-1), each with a "Team1" and a "Team2" of five points in the prefabs' order
     // (goalkeeper, defender, then the rest); team 1 plays on the left, team 2 mirrored and turned.
-    public static GameObject[] LineupPrefabs()
+    static GameObject[] LineupPrefabs()
     {
         float[][] shapes =
         {

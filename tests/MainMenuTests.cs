@@ -78,30 +78,7 @@ public class MainMenuTests : SceneTest
     }
 
     [Fact]
-    public void Drag_TeamOntoTeam_Swaps()
-    {
-        Team();
-        Run("drag felix rudo");
-        Assert.Equal("rudo,felix,raxo,lupo,leonel", Keys);
-        Assert.Equal(new[] { "rudo", "felix" }, Host.Get<PlayerCard[]>(P.teamCards, "currentCardsArray").Take(2).Select(c => c.name));
-        Assert.Equal("TeamSlot2", SlotOf("felix").name);
-        Assert.Equal("TeamSlot1", SlotOf("rudo").name);
-    }
-
-    [Fact]
-    public void Drag_BenchOntoTeam_Crosses()
-    {
-        Team();
-        Run("drag ulmo felix");
-        Assert.Equal("ulmo,rudo,raxo,lupo,leonel", Keys);
-        Assert.Equal(CardZone.Bench, Find("felix").GetComponent<PlayerCard>().currentZone);
-        Assert.True(SlotOf("felix").IsChildOf(Find("GoalkeeperSlots").transform));
-        Assert.Contains(P.currentBenchCharactersList, c => c.key == "felix");
-        Assert.Equal("TeamSlot1", SlotOf("ulmo").name);
-    }
-
-    [Fact]
-    public void Drag_OnNothing_ReturnsToSlot()
+    public void Drag_TeamOntoTeamSwaps_BenchOntoTeamCrosses_OnNothingOrBenchReturnsToSlot()
     {
         Team();
         Run("drag felix FormationName", "drag rako toby");     // on no slot; bench onto bench
@@ -110,6 +87,19 @@ public class MainMenuTests : SceneTest
         Assert.Equal("TeamSlot1", SlotOf("felix").name);
         Assert.Equal(Host.ScreenCenter(Find("TeamSlot1")), Host.ScreenCenter(Find("felix")));
         Assert.True(SlotOf("rako").IsChildOf(Find("MidfielderSlots").transform));
+
+        Run("drag felix rudo");
+        Assert.Equal("rudo,felix,raxo,lupo,leonel", Keys);
+        Assert.Equal(new[] { "rudo", "felix" }, Host.Get<PlayerCard[]>(P.teamCards, "currentCardsArray").Take(2).Select(c => c.name));
+        Assert.Equal("TeamSlot2", SlotOf("felix").name);
+        Assert.Equal("TeamSlot1", SlotOf("rudo").name);
+
+        Run("drag ulmo felix");
+        Assert.Equal("rudo,ulmo,raxo,lupo,leonel", Keys);
+        Assert.Equal(CardZone.Bench, Find("felix").GetComponent<PlayerCard>().currentZone);
+        Assert.True(SlotOf("felix").IsChildOf(Find("GoalkeeperSlots").transform));
+        Assert.Contains(P.currentBenchCharactersList, c => c.key == "felix");
+        Assert.Equal("TeamSlot2", SlotOf("ulmo").name);
     }
 
     [Fact]
@@ -153,8 +143,7 @@ public class MainMenuTests : SceneTest
         Team();
         Run("drag felix rudo", "tap FormationsTabButton", "tap DefendingButton", "wait 30", "quit");
         Assert.Equal(60, PlayerPrefs.GetInt("FpsLimit"));
-        Host.Reset();
-        Scenes.RegisterAll();
+        Restart();
         Team();
         Assert.Equal("rudo,felix,raxo,lupo,leonel", Keys);
         Assert.Equal("TeamSlot1", SlotOf("rudo").name);
@@ -183,8 +172,7 @@ public class MainMenuTests : SceneTest
         float v = Find("BGMSlider").GetComponent<Slider>().value;
         Assert.True(v < 75f);
         Assert.True(mixer.GetFloat("BGM", out db) && Mathf.Abs(db - 20f * Mathf.Log10(v / 100f)) < 1e-3f);
-        Host.Reset();
-        Scenes.RegisterAll();
+        Restart();
         Menu();
         Assert.Equal(v, Find("BGMSlider").GetComponent<Slider>().value);
     }
@@ -202,6 +190,8 @@ public class MainMenuTests : SceneTest
         Run("wait 30");
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
         Assert.Equal("ulmo", TeamDataHolder.Instance.GetTeam1()[0].key);
+        Assert.Equal(new[] { "ulmo", "rudo", "raxo", "lupo", "leonel" }, MatchManager.Instance.Team1.Select(p => p.character.key));
+        Assert.Equal(TacticType.Attacking.GetPositionsArray(), MatchManager.Instance.Team1.Select(p => p.currentFBPosition));
     }
 
     [Fact]

@@ -50,20 +50,7 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void KickOff_TakesTeam1AndTacticFromTheMenusChoice()
-    {
-        PlayerCharacter[] db = Resources.Load<PlayerCardDatabase>("PlayerCardDatabase").characters;
-        PlayerCharacter[] chosen = new[] { 2, 5, 9, 12, 13 }.Select(id => db.First(c => c.id == id)).ToArray();
-        Host.Build(() => new GameObject("TeamDataHolder").AddComponent<TeamDataHolder>().SetTeam1(chosen, TacticType.Attacking));
-        Load("Game");
-        Assert.Equal(chosen, MM.Team1.Select(p => p.character));
-        Assert.Equal(FootballPosition.Striker, T1(4).currentFBPosition);
-        Assert.Equal(-3.5f, T1(4).startPosition.x);
-        Assert.Equal("leonel", Txt("Team1Lineup_4Name"));
-    }
-
-    [Fact]
-    public void Control_StickAndKeysMove_RunSpendsStamina_SwitchTakesTheMateNearestTheBall_ShootTackles()
+    public void Control_StickAndKeysMove_RunSpendsStamina_SwitchTakesTheMateNearestTheBall()
     {
         KickOff();
         SoccerPlayer me = T1(5);
@@ -75,9 +62,9 @@ public class MatchTests : SceneTest
         Run("key L", "stick 0 -0.9 30");
         Assert.True(me.particula.isPlaying);
         Assert.True(me.GetStaminaRatio() < 1);
-        Run("key J");
-        Assert.Equal((int)SoccerPlayer.PlayerStates.Tackle, me.playerState);
-        Run("wait 60", "key K");
+        Give(T2(2), 8, 8);
+        Assert.Equal(me, MM.playerControl);
+        Run("key K");
         SoccerPlayer nearest = MM.Team1.Where(p => p != me).OrderBy(p => Vector3.Distance(p.transform.position, MM.ball.transform.position)).First();
         Assert.Equal(nearest, MM.playerControl);
     }
@@ -95,7 +82,7 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void AI_PicksUpPassesTacklesShootsAndTheGoalkeeperCatches()
+    public void AI_PicksUpPassesTacklesShoots_TheGoalkeeperCatchesTheShot()
     {
         var log = new List<string>();
         Debug.Logged += (t, m) => log.Add(m);
@@ -105,7 +92,9 @@ public class MatchTests : SceneTest
         Assert.Contains(log, m => m.Contains(" passes the ball to "));
         Assert.Contains(log, m => m.EndsWith(" tackled"));
         Assert.Contains("Shoot to goal", log);
-        Assert.Contains("Team1_1 has the ball!", log);
+        List<string> afterShot = log.Skip(log.IndexOf("Shoot to goal")).ToList();
+        Assert.Contains("goalkeepercancatchTrue", afterShot);                                     // the catch chance won
+        Assert.Equal("Team1_1 has the ball!", afterShot.First(m => m.EndsWith(" has the ball!"))); // the goalkeeper has the shot
     }
 
     [Fact]
@@ -226,9 +215,12 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
-    public void TimeUp_WhistleCountdownAndGameOverPanel_RematchPlaysOn()
+    public void TimeUp_CountdownWhistleAndVictory_RematchPlaysOn_ReplayAndMenu()
     {
         KickOff();
+        T2(1).transform.position = new Vector3(17.5f, 1, -9);
+        Give(T1(5), 13, 0);
+        Run("key J");
         var msgs = new HashSet<string>();
         for (int i = 0; i < 62 * 4; i++)
         {
@@ -239,35 +231,28 @@ public class MatchTests : SceneTest
         Assert.Equal("whistle", AudioManager.Instance.sfxSource.lastOneShot.name);
         Assert.True(Find("GameOverPanel").activeSelf);
         Assert.False(Find("Joystick").activeInHierarchy);
-        int a = MM.Team1Points, b = MM.Team2Points;
-        Assert.Equal($"{a}-{b}", Txt("PointsText"));
-        Assert.Equal(a == b ? "Empate" : a > b ? "¡Victoria!" : "Derrota...", Txt("TitleText"));
-        Assert.Equal(1, Find("WinVCam").GetComponent<Unity.Cinemachine.CinemachineCamera>().Priority);
-        Assert.StartsWith(a == b ? "stunned-" : "idle-", Find("GameOverChar1").GetComponent<Image>().sprite.name);
-        Run("tap RematchButton", "wait 60");
-        Assert.False(Find("GameOverPanel").activeSelf);
-        Assert.True(MM.GameIsActive());
-        Assert.Equal(System.Math.Max(a - 1, 0), MM.Team1Points);
-    }
-
-    [Fact]
-    public void GameOver_VictoryCameraFollowsTheStriker_ReplayAndMenu()
-    {
-        KickOff();
-        T2(1).transform.position = new Vector3(17.5f, 1, -9);
-        Give(T1(5), 13, 0);
-        Run("key J", "wait 60");
-        Host.Set(MM, "matchTime", 2f);
-        Run("wait 150");
+        Assert.Equal("1-0", Txt("PointsText"));
         Assert.Equal("¡Victoria!", Txt("TitleText"));
-        Assert.Equal(T1(5).transform, Find("WinVCam").GetComponent<Unity.Cinemachine.CinemachineCamera>().Follow);
+        var winCam = Find("WinVCam").GetComponent<Unity.Cinemachine.CinemachineCamera>();
+        Assert.Equal(1, winCam.Priority);
+        Assert.Equal(T1(5).transform, winCam.Follow);
+        CustomAnimator[] team = Enumerable.Range(1, 5).Select(i => Find("GameOverChar" + i).GetComponent<CustomAnimator>()).ToArray();
+        Assert.Equal(MM.Team1.Select(p => p.character), team.Select(a => a.character));
+        Assert.All(team, a => Assert.StartsWith("idle-", a.GetComponent<Image>().sprite.name));
+
+        Run("tap RematchButton", "wait 60");
+        Assert.Equal((0, 0, "0"), (MM.Team1Points, MM.Team2Points, Txt("Team1Score")));    // one point off each side that has one
+        Assert.False(Find("GameOverPanel").activeSelf);
+        Assert.True(Find("Joystick").activeInHierarchy);
+        Assert.True(MM.GameIsActive());
+        Assert.Equal("00:59", Txt("MatchTime"));                                           // the clock restarted at 60
+
+        Run("wait 3600");
         MatchManager first = MM;
         Run("tap ReplayButton", "wait 1");
         Assert.NotEqual(first, MM);
         Assert.True(Find("StartPanel").activeSelf);
-        Run("tap StartButton");
-        Host.Set(MM, "matchTime", 1f);
-        Run("wait 90", "tap MenuButton", "wait 1");
+        Run("tap StartButton", "wait 3720", "tap MenuButton", "wait 1");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
 

@@ -1,7 +1,6 @@
 // Each test starts from a fresh engine and its own PlayerPrefs file, with the scenes that example/ builds.
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 
 public abstract class SceneTest : IDisposable
@@ -11,6 +10,12 @@ public abstract class SceneTest : IDisposable
     protected SceneTest()
     {
         Environment.SetEnvironmentVariable("CABY_PLAYERPREFS", prefsFile);
+        Restart();
+    }
+
+    // A fresh engine, as a next start of the game: it reads the same PlayerPrefs file.
+    protected static void Restart()
+    {
         Host.Reset();
         Host.ThrowExceptions = true;
         Scenes.RegisterAll();
@@ -29,8 +34,6 @@ public abstract class SceneTest : IDisposable
     }
 
     protected static GameObject Find(string name) => Host.FindObject(name);
-    protected static T Find<T>() where T : Component =>
-        Host.AllObjects().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
 
     public void Dispose()
     {

@@ -14,13 +14,6 @@ namespace UnityEngine
 
         internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                CopyFields(so, copy, new Dictionary<Object, Object>());
-                copy.name = so.name + "(Clone)";
-                return copy;
-            }
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             Engine.buildDepth++;
@@ -31,7 +24,6 @@ namespace UnityEngine
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component c) CopyFields(c, pair.Value, map);
                 clone.name = src.name + "(Clone)";
-                clone.transform.localPositionField = src.transform.localPositionField;
                 if (parent != null) clone.transform.SetParent(parent, worldSpace);
                 if (position.HasValue) clone.transform.position = position.Value;
                 if (rotation.HasValue) clone.transform.rotation = rotation.Value;

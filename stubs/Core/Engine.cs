@@ -1,5 +1,6 @@
 // Stand-in for Unity (UnityEngine): the engine's frame loop and lifecycle (Awake, OnEnable, Start, Update,
-// FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit), coroutines, Invoke, Destroy and scene loading.
+// FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit), coroutines (null, WaitForSeconds,
+// WaitForFixedUpdate, a Coroutine, a nested IEnumerator), Invoke, Destroy and scene loading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,8 @@ namespace UnityEngine
         static readonly List<RunningCoroutine> coroutines = new List<RunningCoroutine>();
         static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
-        static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo method, int parameters)> methodCache = new Dictionary<(Type, string), (MethodInfo, int)>();
+        static readonly Dictionary<Type, int> orderCache = new Dictionary<Type, int>();
         internal static int buildDepth;
         internal static string pendingScene;
         internal static bool quitting;
@@ -41,25 +43,32 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => g.IsLive).ToList();
 
-        internal static int Order(MonoBehaviour mb) =>
-            mb.GetType().GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
-
-        internal static MethodInfo Method(Type t, string name)
+        static int Order(MonoBehaviour mb)
         {
-            if (methodCache.TryGetValue((t, name), out MethodInfo m)) return m;
+            Type t = mb.GetType();
+            if (!orderCache.TryGetValue(t, out int order))
+                orderCache[t] = order = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+            return order;
+        }
+
+        // In execution order; the same order keeps the list's order (OrderBy is stable).
+        static List<MonoBehaviour> InOrder(IEnumerable<MonoBehaviour> list) => list.OrderBy(Order).ToList();
+
+        static (MethodInfo method, int parameters) Method(Type t, string name)
+        {
+            if (methodCache.TryGetValue((t, name), out var cached)) return cached;
+            MethodInfo m = null;
             for (Type k = t; k != null && m == null; k = k.BaseType)
                 m = k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && !x.IsAbstract);
-            methodCache[(t, name)] = m;
-            return m;
+            return methodCache[(t, name)] = (m, m?.GetParameters().Length ?? 0);
         }
 
         // Calls a message by name, as Unity does, with the arguments it takes.
         internal static object Invoke(object target, string name, params object[] args)
         {
-            MethodInfo m = Method(target.GetType(), name);
+            var (m, n) = Method(target.GetType(), name);
             if (m == null) return null;
-            int n = m.GetParameters().Length;
             try
             {
                 return m.Invoke(target, n == 0 ? null : args.Take(n).ToArray());
@@ -72,7 +81,7 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Has(MonoBehaviour mb, string name) => Method(mb.GetType(), name) != null;
+        static bool Has(MonoBehaviour mb, string name) => Method(mb.GetType(), name).method != null;
 
         // ---------------------------------------------------------------- lifecycle
         internal static void ComponentAdded(Component c)
@@ -134,16 +143,12 @@ namespace UnityEngine
         {
             var built = objects.Where(g => g.pendingBuild).ToList();
             foreach (GameObject g in built) g.pendingBuild = false;
-            var list = built.Where(g => g.IsLive && g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<MonoBehaviour>())
-                .Select((mb, i) => (mb, i)).OrderBy(p => Order(p.mb)).ThenBy(p => p.i).Select(p => p.mb).ToList();
-            foreach (MonoBehaviour mb in list)
+            foreach (MonoBehaviour mb in InOrder(built.Where(g => g.IsLive && g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())))
                 if (mb.gameObject.activeInHierarchy) Activate(mb);
         }
 
         static List<MonoBehaviour> Running() =>
-            behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && b.gameObject.IsLive)
-                .Select((mb, i) => (mb, i)).OrderBy(p => Order(p.mb)).ThenBy(p => p.i).Select(p => p.mb).ToList();
+            InOrder(behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy && b.gameObject.IsLive));
 
         static void CallStarts()
         {
@@ -184,7 +189,6 @@ namespace UnityEngine
             ResumeCoroutines(Wait.Frame);
             CallAll("LateUpdate");
             LayoutHook?.Invoke();
-            ResumeCoroutines(Wait.EndOfFrame);
             ProcessDestroys();
             if (pendingScene != null)
             {
@@ -196,11 +200,7 @@ namespace UnityEngine
 
 
         // ---------------------------------------------------------------- destroy
-        internal static void ScheduleDestroy(Object obj, float t)
-        {
-            if (obj is ScriptableObject || obj is Sprite) { obj.destroyed = true; return; }
-            destroyQueue.Add((obj, Time.timeField + t));
-        }
+        internal static void ScheduleDestroy(Object obj, float t) => destroyQueue.Add((obj, Time.timeField + t));
 
         static void ProcessDestroys()
         {
@@ -275,43 +275,38 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- invoke
-        class PendingInvoke { public MonoBehaviour owner; public string method; public float time; public float repeat; }
+        class PendingInvoke { public MonoBehaviour owner; public string method; public float time; }
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat) =>
-            invokes.Add(new PendingInvoke { owner = mb, method = method, time = Time.timeField + delay, repeat = repeat });
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => invokes.RemoveAll(i => i.owner == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => i.owner == mb && i.method == method);
+        internal static void AddInvoke(MonoBehaviour mb, string method, float delay) =>
+            invokes.Add(new PendingInvoke { owner = mb, method = method, time = Time.timeField + delay });
 
         static void RunInvokes()
         {
             foreach (PendingInvoke i in invokes.Where(i => i.time <= Time.timeField + 1e-6f).ToList())
             {
-                if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                if (i.repeat > 0) i.time += i.repeat; else invokes.Remove(i);
-                Invoke(i.owner, i.method);
+                invokes.Remove(i);
+                if (!i.owner.destroyed) Invoke(i.owner, i.method);
             }
         }
 
         // ---------------------------------------------------------------- coroutines
-        internal enum Wait { Frame, Seconds, Realtime, Fixed, EndOfFrame, Coroutine, Custom }
+        internal enum Wait { Frame, Seconds, Fixed, Coroutine }
 
         internal class RunningCoroutine
         {
             public MonoBehaviour owner;
             public Coroutine handle;
-            public IEnumerator root;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public Wait wait;
             public float until;
             public int frame;
             public Coroutine waitFor;
-            public CustomYieldInstruction custom;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            var rc = new RunningCoroutine { owner = owner, root = routine, handle = new Coroutine() };
+            var rc = new RunningCoroutine { owner = owner, handle = new Coroutine() };
             rc.stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy)
             {
@@ -324,9 +319,9 @@ namespace UnityEngine
             return rc.handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle)
         {
-            foreach (RunningCoroutine rc in coroutines.Where(c => c.owner == owner && (handle == null && routine == null || c.handle == handle || c.root == routine)).ToList())
+            foreach (RunningCoroutine rc in coroutines.Where(c => c.owner == owner && c.handle == handle).ToList())
             {
                 rc.handle.done = true;
                 coroutines.Remove(rc);
@@ -361,18 +356,11 @@ namespace UnityEngine
                         rc.wait = Wait.Frame; rc.frame = Time.frameCount; return;
                     case WaitForSeconds w:
                         rc.wait = Wait.Seconds; rc.until = Time.timeField + w.seconds; return;
-                    case WaitForSecondsRealtime w:
-                        rc.wait = Wait.Realtime; rc.until = Time.unscaledTimeField + w.waitTime; return;
                     case WaitForFixedUpdate _:
                         rc.wait = Wait.Fixed; return;
-                    case WaitForEndOfFrame _:
-                        rc.wait = Wait.EndOfFrame; return;
                     case Coroutine c:
                         if (c.done) continue;
                         rc.wait = Wait.Coroutine; rc.waitFor = c; return;
-                    case CustomYieldInstruction cy:
-                        if (!cy.keepWaiting) continue;
-                        rc.wait = Wait.Custom; rc.custom = cy; return;
                     case IEnumerator nested:
                         rc.stack.Push(nested); continue;
                     default:
@@ -381,10 +369,12 @@ namespace UnityEngine
             }
         }
 
+        // As in Unity, a coroutine waiting on this one goes on at once, in the same frame.
         static void Finish(RunningCoroutine rc)
         {
             rc.handle.done = true;
             coroutines.Remove(rc);
+            foreach (RunningCoroutine w in coroutines.Where(w => w.wait == Wait.Coroutine && w.waitFor == rc.handle).ToList()) Advance(w);
         }
 
         static void ResumeCoroutines(Wait phase)
@@ -393,19 +383,12 @@ namespace UnityEngine
             {
                 if (!coroutines.Contains(rc)) continue;
                 if (rc.owner.destroyed || !rc.owner.gameObject.activeInHierarchy) { Finish(rc); continue; }
-                bool ready = phase switch
+                bool ready = phase == Wait.Fixed ? rc.wait == Wait.Fixed : rc.wait switch
                 {
-                    Wait.Fixed => rc.wait == Wait.Fixed,
-                    Wait.EndOfFrame => rc.wait == Wait.EndOfFrame,
-                    _ => rc.wait switch
-                    {
-                        Wait.Frame => rc.frame < Time.frameCount,
-                        Wait.Seconds => Time.timeField + 1e-6f >= rc.until,
-                        Wait.Realtime => Time.unscaledTimeField + 1e-6f >= rc.until,
-                        Wait.Coroutine => rc.waitFor.done,
-                        Wait.Custom => !rc.custom.keepWaiting,
-                        _ => false
-                    }
+                    Wait.Frame => rc.frame < Time.frameCount,
+                    Wait.Seconds => Time.timeField + 1e-6f >= rc.until,
+                    Wait.Coroutine => rc.waitFor.done,
+                    _ => false
                 };
                 if (ready) Advance(rc);
             }
@@ -424,33 +407,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime;
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.unscaledTimeField + time; }
-        public override bool keepWaiting => Time.unscaledTimeField + 1e-6f < until;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public static class Time
     {
@@ -488,8 +444,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static bool isPlaying => true;
         public static void Quit() => Engine.Quit();
-        public static void Quit(int exitCode) => Engine.Quit();
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
 

@@ -73,6 +73,7 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         static Rect? safe;
         public static Rect safeArea { get => safe ?? new Rect(0, 0, width, height); set => safe = value; }
+        internal static void Reset() { width = 1920; height = 1080; safe = null; }
     }
 
     public struct LayerMask

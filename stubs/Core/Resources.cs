@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine): Resources.Load. A Sprite, Texture2D or AudioClip is a blank placeholder named
+// Stand-in for Unity (UnityEngine): Resources.Load. A Sprite or AudioClip is a blank placeholder named
 // by its path; a ScriptableObject is read from Resources/<path>.json beside the program, its name and fields
 // (public and [SerializeField]) filled by name: an inline object makes a nested ScriptableObject, a string in a
 // Sprite field a placeholder, and a string in a ScriptableObject field the asset at that path.
@@ -26,7 +26,6 @@ namespace UnityEngine
             if (cache.TryGetValue((path, type), out Object cached)) return cached;
             Object result = null;
             if (type == typeof(Sprite)) result = new Sprite { name = Path.GetFileName(path) };
-            else if (type == typeof(Texture2D) || type == typeof(Texture)) result = new Texture2D { name = Path.GetFileName(path) };
             else if (type == typeof(AudioClip)) result = new AudioClip { name = Path.GetFileName(path) };
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
@@ -90,7 +89,7 @@ namespace UnityEngine
                 foreach (JsonElement item in e.EnumerateArray()) list.Add(Read(item, t.GetGenericArguments()[0]));
                 return list;
             }
-            if (t == typeof(Sprite) || t == typeof(AudioClip) || t == typeof(Texture2D)) return Load(e.GetString(), t);
+            if (t == typeof(Sprite) || t == typeof(AudioClip)) return Load(e.GetString(), t);
             if (typeof(ScriptableObject).IsAssignableFrom(t))
                 return e.ValueKind == JsonValueKind.String ? Load(e.GetString(), t) : ReadAsset(e, t, t.Name);
             if (typeof(Object).IsAssignableFrom(t)) return null;

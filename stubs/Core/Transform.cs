@@ -7,8 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentField;
@@ -90,7 +88,6 @@ namespace UnityEngine
         }
         public Vector3 TransformPoint(Vector3 p) => parentField == null ? LocalToParent(p) : parentField.TransformPoint(LocalToParent(p));
         public Vector3 InverseTransformPoint(Vector3 p) => ParentToLocal(parentField == null ? p : parentField.InverseTransformPoint(p));
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Vector3 position
         {
@@ -109,23 +106,11 @@ namespace UnityEngine
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
         public void SetLocalPositionAndRotation(Vector3 p, Quaternion r) { localPosition = p; localRotationField = r; }
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? t : TransformDirection(t);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotationField = localRotationField * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis);
-            rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d); }
+        // As Unity's Rotate(eulers) in its own space (Space.Self).
+        public void Rotate(Vector3 eulers) => localRotationField = localRotationField * Quaternion.Euler(eulers);
+
+        // How many parents it has (0 for a root).
+        internal int Depth { get { int d = 0; for (Transform t = parentField; t != null; t = t.parentField) d++; return d; } }
 
         internal IEnumerable<Transform> SelfAndDescendants()
         {
@@ -174,11 +159,6 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get => anchoredPositionField; set => anchoredPositionField = value; }
         public Vector2 sizeDelta { get => sizeDeltaField; set => sizeDeltaField = value; }
         public Vector2 pivot { get => pivotField; set => pivotField = value; }
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPositionField.x, anchoredPositionField.y, localPositionField.z);
-            set { anchoredPositionField = value; localPositionField.z = value.z; }
-        }
 
         // The root canvas stands for the screen.
         bool IsScreen => parentField == null && gameObject.GetComponent<Canvas>() != null;

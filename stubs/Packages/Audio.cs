@@ -15,11 +15,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
-        public float pitch = 1f;
         [NonSerialized] float startedAt = -1f;
         [NonSerialized] public AudioClip lastOneShot;
         public bool isPlaying => startedAt >= 0f && clip != null && (loop || Time.unscaledTime - startedAt < clip.length) && isActiveAndEnabled;
-        public float time => startedAt < 0 ? 0f : Time.unscaledTime - startedAt;
         public void Play() => startedAt = Time.unscaledTime;
         public void Stop() => startedAt = -1f;
         public void PlayOneShot(AudioClip c) => lastOneShot = c;

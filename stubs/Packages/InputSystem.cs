@@ -1,6 +1,6 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem): PlayerInput with named actions bound to
-// keys by the scene; a bound key pressed or released through the host calls the scene's callbacks with a
-// CallbackContext whose `performed` is true when pressed.
+// keys by the scene; a bound key pressed through the host calls the action's `performed` callbacks with a
+// CallbackContext whose `performed` is true.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         readonly List<(KeyCode key, Vector2 direction)> bindings = new List<(KeyCode, Vector2)>();
         public event Action<CallbackContext> performed;
-        public event Action<CallbackContext> canceled;
 
         public InputAction(string name) { this.name = name; }
 
@@ -28,7 +27,7 @@ namespace UnityEngine.InputSystem
         internal void KeyChanged(bool pressed)
         {
             var ctx = new CallbackContext(this, pressed);
-            if (pressed) performed?.Invoke(ctx); else canceled?.Invoke(ctx);
+            if (pressed) performed?.Invoke(ctx);
         }
 
         public TValue ReadValue<TValue>() where TValue : struct
@@ -52,8 +51,6 @@ namespace UnityEngine.InputSystem
             public InputAction action { get; }
             internal CallbackContext(InputAction action, bool pressed) { this.action = action; this.pressed = pressed; }
             public bool performed => pressed;
-            public bool started => pressed;
-            public bool canceled => !pressed;
             public TValue ReadValue<TValue>() where TValue : struct => action.ReadValue<TValue>();
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's packages (Cinemachine, Timeline/Playables, 2D Animation, URP's Rendering namespace):
-// they keep state only.
+// they keep the state the scripts set; nothing moves a camera or plays a timeline.
 using System;
 
 namespace Unity.Cinemachine
@@ -10,7 +10,6 @@ namespace Unity.Cinemachine
     {
         public int Priority;
         public Transform Follow;
-        public Transform LookAt;
     }
 
     public class CinemachineFollow : MonoBehaviour
@@ -29,15 +28,10 @@ namespace Unity.Cinemachine
 
 namespace UnityEngine.Playables
 {
-    public enum PlayState { Paused, Playing }
-
     public class PlayableDirector : Behaviour
     {
-        public double time;
-        public double duration = 1.0;
-        [NonSerialized] public PlayState state;
-        public void Play() { state = PlayState.Playing; time = 0; }
-        public void Stop() { state = PlayState.Paused; time = 0; }
+        public void Play() { }
+        public void Stop() { }
         public void Evaluate() { }
     }
 }

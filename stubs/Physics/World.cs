@@ -99,8 +99,7 @@ namespace UnityEngine
         static bool KeepOutOfStatics(List<Collider> cols, List<Rigidbody> bodies, List<Shape> shapes)
         {
             bool moved = false;
-            static int Depth(Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
-            foreach (int i in Enumerable.Range(0, cols.Count).OrderBy(k => Depth(cols[k].transform)))
+            foreach (int i in Enumerable.Range(0, cols.Count).OrderBy(k => cols[k].transform.Depth))
             {
                 Rigidbody rb = bodies[i];
                 if (!Dynamic(rb) || cols[i].isTrigger || shapes[i].box) continue;

@@ -43,81 +43,43 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
-    // A left-to-right slider: a touch or drag sets the value from where the pointer stands along its track (the
-    // handle's or fill's parent rect, or its own rect when it has neither), and the fill and handle follow the value.
+    // A left-to-right slider from 0 to maxValue: a touch or drag sets the value from where the pointer stands along
+    // its own rect.
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public RectTransform fillRect;
-        public RectTransform handleRect;
-        public float minValue = 0f;
         public float maxValue = 1f;
-        public bool wholeNumbers;
         [SerializeField] float m_Value;
-        [NonSerialized] Vector2 offset;
-
-        float Clamp(float v)
-        {
-            v = Mathf.Clamp(v, minValue, maxValue);
-            return wholeNumbers ? Mathf.Round(v) : v;
-        }
 
         public float value
         {
-            get => wholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set
             {
-                float v = Clamp(value);
+                float v = Mathf.Clamp(value, 0f, maxValue);
                 if (v == m_Value) return;
                 m_Value = v;
-                UpdateVisuals();
                 onValueChanged.Invoke(v);
             }
         }
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-
-        void UpdateVisuals()
-        {
-            float n = normalizedValue;
-            if (fillRect != null) fillRect.anchorMax = new Vector2(n, fillRect.anchorMax.y);
-            if (handleRect != null)
-            {
-                handleRect.anchorMin = new Vector2(n, handleRect.anchorMin.y);
-                handleRect.anchorMax = new Vector2(n, handleRect.anchorMax.y);
-            }
-        }
-
-        RectTransform ClickRect =>
-            handleRect != null && handleRect.parent is RectTransform h ? h
-            : fillRect != null && fillRect.parent is RectTransform f ? f
-            : (RectTransform)transform;
 
         bool MayDrag() => IsActive() && IsInteractable();
 
         void UpdateDrag(PointerEventData eventData)
         {
-            RectTransform clickRect = ClickRect;
-            if (clickRect.rect.width <= 0) return;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(clickRect, eventData.position, null, out Vector2 local);
-            local -= clickRect.rect.position;
-            normalizedValue = Mathf.Clamp01((local - offset).x / clickRect.rect.width);
+            RectTransform rt = (RectTransform)transform;
+            Rect r = rt.rect;
+            if (r.width <= 0) return;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, null, out Vector2 local);
+            value = Mathf.Lerp(0f, maxValue, (local.x - r.x) / r.width);
         }
 
         public override void OnPointerDown(PointerEventData eventData)
         {
             if (!MayDrag()) return;
             base.OnPointerDown(eventData);
-            offset = Vector2.zero;
-            // A press on the handle keeps the value where it is; elsewhere the value jumps to the pointer.
-            if (handleRect != null && RectTransformUtility.RectangleContainsScreenPoint(handleRect, eventData.position))
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(handleRect, eventData.position, null, out offset);
-            else
-                UpdateDrag(eventData);
+            UpdateDrag(eventData);
         }
 
         public virtual void OnDrag(PointerEventData eventData)

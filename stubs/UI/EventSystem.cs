@@ -37,24 +37,20 @@ namespace UnityEngine.EventSystems
         public Vector2 delta;
         public GameObject pointerPress;
         public GameObject pointerClick;
-        public GameObject rawPointerPress;
         public GameObject pointerDrag;
         public bool dragging;
         public bool eligibleForClick;
         public bool useDragThreshold = true;
         public RaycastResult pointerCurrentRaycast;
-        public RaycastResult pointerPressRaycast;
         public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
         public int depth;
         public int sortingOrder;
         public int index;
-        public Vector2 screenPosition;
     }
 
     // Unity's Script Execution Order lists the EventSystem at -1000: touches are handled before the scripts' Update.
@@ -66,11 +62,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { systems.RemoveAll(s => s == null); return systems.Count > 0 ? systems[0] : null; }
-            set
-            {
-                if (!systems.Remove(value)) return;
-                systems.Insert(0, value);
-            }
         }
         public int pixelDragThreshold = 10;
 
@@ -93,7 +84,7 @@ namespace UnityEngine.EventSystems
                 Collect(root.transform, null, eventData.position, ref drawIndex, hits);
             int i = 0;
             foreach (var h in hits.OrderByDescending(h => h.order).ThenByDescending(h => h.depth))
-                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject, depth = h.depth, sortingOrder = h.order, index = i++, screenPosition = eventData.position });
+                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject, depth = h.depth, sortingOrder = h.order, index = i++ });
         }
 
         // Walks the hierarchy in draw order (parents before children, earlier siblings first).
@@ -101,7 +92,7 @@ namespace UnityEngine.EventSystems
         {
             if (!t.gameObject.activeInHierarchy) return;
             Canvas own = t.gameObject.GetComponent<Canvas>();
-            if (own != null && own.enabled && (canvas == null || own.overrideSorting)) canvas = own;
+            if (own != null && own.enabled && canvas == null) canvas = own; // a nested canvas sorts with its root
             foreach (Graphic g in t.gameObject.GetComponents<Graphic>())
             {
                 if (!g.enabled) continue;
@@ -113,22 +104,15 @@ namespace UnityEngine.EventSystems
 
         static bool Hits(Graphic g, Vector2 point)
         {
-            if (!Contains(g.rectTransform, point)) return false;
+            if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, point)) return false;
+            // Content of a ScrollRect is hit only where its viewport shows it.
             for (Transform t = g.transform; t != null; t = t.parent)
             {
-                foreach (CanvasGroup cg in t.gameObject.GetComponents<CanvasGroup>())
-                    if (cg.enabled && !cg.blocksRaycasts) return false;
-                // Content of a ScrollRect is hit only where its viewport shows it.
                 ScrollRect sr = t.gameObject.GetComponent<ScrollRect>();
-                if (sr != null && sr.content != null && g.transform.IsChildOf(sr.content) && !Contains(sr.ViewRect, point)) return false;
+                if (sr != null && sr.content != null && g.transform.IsChildOf(sr.content)
+                    && !RectTransformUtility.RectangleContainsScreenPoint(sr.ViewRect, point)) return false;
             }
             return true;
-        }
-
-        internal static bool Contains(RectTransform rt, Vector2 screenPoint)
-        {
-            Vector3 local = rt.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rt.position.z));
-            return rt.rect.Contains(local);
         }
     }
 
@@ -261,13 +245,11 @@ namespace UnityEngine.EventSystems
             var ed = new PointerEventData(es) { position = p, pressPosition = p, eligibleForClick = true };
             data = ed;
             GameObject over = RaycastTop(es, ed);
-            ed.pointerPressRaycast = ed.pointerCurrentRaycast;
 
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(over, ed, ExecuteEvents.pointerDownHandler);
             GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             ed.pointerPress = pressed ?? click;
             ed.pointerClick = click;
-            ed.rawPointerPress = over;
             ed.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             if (ed.pointerDrag != null) ExecuteEvents.Execute(ed.pointerDrag, ed, ExecuteEvents.initializePotentialDrag);
         }
@@ -295,7 +277,6 @@ namespace UnityEngine.EventSystems
                     ExecuteEvents.Execute(ed.pointerPress, ed, ExecuteEvents.pointerUpHandler);
                     ed.eligibleForClick = false;
                     ed.pointerPress = null;
-                    ed.rawPointerPress = null;
                 }
                 ExecuteEvents.Execute(ed.pointerDrag, ed, ExecuteEvents.dragHandler);
             }
@@ -317,7 +298,6 @@ namespace UnityEngine.EventSystems
             if (isClick) ExecuteEvents.Execute(ed.pointerClick, ed, ExecuteEvents.pointerClickHandler);
             ed.eligibleForClick = false;
             ed.pointerPress = null;
-            ed.rawPointerPress = null;
             if (ed.dragging && ed.pointerDrag != null) ExecuteEvents.Execute(ed.pointerDrag, ed, ExecuteEvents.endDragHandler);
             ed.dragging = false;
             ed.pointerDrag = null;

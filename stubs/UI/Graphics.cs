@@ -11,14 +11,12 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder;
-        public bool overrideSorting;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -29,6 +27,7 @@ namespace UnityEngine.UI
     {
         static Material defaultMaterial;
         public static Material defaultGraphicMaterial => defaultMaterial ??= new Material { name = "Default UI Material" };
+        internal static void ResetDefaultMaterial() => defaultMaterial = null; // a fresh engine's, offsets at zero
 
         public Color color = Color.white;
         public bool raycastTarget = true;

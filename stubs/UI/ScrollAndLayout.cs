@@ -31,13 +31,17 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => EventSystem.Contains(rect, screenPoint);
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
+        {
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, null, out Vector2 local);
+            return rect.rect.Contains(local);
+        }
     }
 }
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -161,8 +165,6 @@ namespace UnityEngine.UI
             if (!vertical) position.y = content.anchoredPosition.y;
             if (position != content.anchoredPosition) content.anchoredPosition = position;
         }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
@@ -302,33 +304,18 @@ namespace UnityEngine.UI
     // Children in cells of cellSize, row after row from the upper left.
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
         public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
 
-        int Columns(int count)
-        {
-            if (constraint == Constraint.FixedColumnCount) return Mathf.Max(1, constraintCount);
-            if (constraint == Constraint.FixedRowCount) return Mathf.Max(1, Mathf.CeilToInt(count / (float)Mathf.Max(1, constraintCount)));
-            float width = rectTransform.rect.width;
-            return Mathf.Max(1, Mathf.FloorToInt((width - padding.horizontal + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-        }
+        // As many columns as the width holds (Unity's flexible constraint).
+        int Columns() =>
+            Mathf.Max(1, Mathf.FloorToInt((rectTransform.rect.width - padding.horizontal + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
 
-        // As Unity's grid: columns by the constraint (a square-ish block when flexible), rows for the width it has.
+        // As Unity's flexible grid: a square-ish block wide, rows for the width it has.
         internal override float Preferred(int axis)
         {
             int count = RectChildren.Count;
-            int n;
-            if (axis == 0)
-                n = constraint == Constraint.FixedColumnCount ? constraintCount
-                    : constraint == Constraint.FixedRowCount ? Mathf.CeilToInt(count / (float)constraintCount - 0.001f)
-                    : Mathf.CeilToInt(Mathf.Sqrt(count));
-            else
-                n = constraint == Constraint.FixedColumnCount ? Mathf.CeilToInt(count / (float)constraintCount - 0.001f)
-                    : constraint == Constraint.FixedRowCount ? constraintCount
-                    : Mathf.CeilToInt(count / (float)Columns(count));
+            int n = axis == 0 ? Mathf.CeilToInt(Mathf.Sqrt(count)) : Mathf.CeilToInt(count / (float)Columns());
             return (axis == 0 ? padding.horizontal : padding.vertical) + (cellSize[axis] + spacing[axis]) * n - spacing[axis];
         }
 
@@ -336,7 +323,7 @@ namespace UnityEngine.UI
         {
             List<RectTransform> children = RectChildren;
             if (children.Count == 0) return;
-            int columns = Mathf.Clamp(Columns(children.Count), 1, children.Count);
+            int columns = Mathf.Clamp(Columns(), 1, children.Count);
             int rows = Mathf.CeilToInt(children.Count / (float)columns);
             Vector2 required = new Vector2(columns * cellSize.x + (columns - 1) * spacing.x, rows * cellSize.y + (rows - 1) * spacing.y);
             Vector2 start = new Vector2(GetStartOffset(0, required.x), GetStartOffset(1, required.y));
@@ -368,13 +355,11 @@ namespace UnityEngine.UI
 
         internal static void Enabled(UIBehaviour b, bool on) { if (on) enabled.Add(b); else enabled.Remove(b); }
 
-        static int Depth(Transform t) { int d = 0; for (; t.parent != null; t = t.parent) d++; return d; }
-
         static void RunAll()
         {
             enabled.RemoveWhere(b => b.destroyed);
             if (enabled.Count == 0) return;
-            foreach (Transform t in enabled.Where(b => b.isActiveAndEnabled).Select(b => b.transform).Distinct().OrderByDescending(Depth).ToList())
+            foreach (Transform t in enabled.Where(b => b.isActiveAndEnabled).Select(b => b.transform).Distinct().OrderByDescending(t => t.Depth).ToList())
                 Apply(t);
         }
 
