@@ -74,7 +74,6 @@ public static partial class Scenes
         var audio = Node("AudioManager").AddComponent<AudioManager>();
         audio.bgmSource = Node("BGMSource", audio.transform).AddComponent<AudioSource>();
         audio.sfxSource = Node("SFXSource", audio.transform).AddComponent<AudioSource>();
-        audio.bgmSource.playOnAwake = audio.sfxSource.playOnAwake = false;
         audio.startMusicClip = startMusic;
         Host.Set(audio, "soundFXObject", Host.MakePrefab(Node("SoundFX").AddComponent<AudioSource>()));
         return audio;

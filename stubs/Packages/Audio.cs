@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake = true;
         [NonSerialized] float startedAt = -1f;
         [NonSerialized] public AudioClip lastOneShot;
         public bool isPlaying => startedAt >= 0f && clip != null && (loop || Time.unscaledTime - startedAt < clip.length) && isActiveAndEnabled;

@@ -25,7 +25,6 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
         public bool flipX;
     }
 
@@ -37,19 +36,15 @@ namespace UnityEngine
     public sealed class TrailRenderer : Renderer
     {
         public Gradient colorGradient = new Gradient();
-        public float time = 1f;
-        public void Clear() { }
     }
 
     public sealed class ParticleSystem : Component
     {
         [NonSerialized] bool playing;
-        public bool playOnAwake;
         Vector3 shapeEuler;
         public bool isPlaying => playing && gameObject.activeInHierarchy;
         public void Play() => playing = true;
         public void Stop() => playing = false;
-        public void Clear() { }
         public ShapeModule shape => new ShapeModule(this);
 
         public struct ShapeModule

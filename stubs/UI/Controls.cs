@@ -11,15 +11,7 @@ namespace UnityEngine.UI
         [NonSerialized] bool pressed;
         public Graphic targetGraphic;
 
-        // As in Unity: a CanvasGroup above with interactable off makes it not interactable.
-        public bool IsInteractable()
-        {
-            if (!interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (CanvasGroup cg in t.GetComponents<CanvasGroup>())
-                    if (cg.enabled && !cg.interactable) return false;
-            return true;
-        }
+        public bool IsInteractable() => interactable;
         // Held down by a touch: between its pointer down and pointer up.
         protected bool IsPressed() => IsActive() && IsInteractable() && pressed;
         public virtual void OnPointerDown(PointerEventData eventData) => pressed = true;

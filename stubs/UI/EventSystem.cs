@@ -48,9 +48,6 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public int depth;
-        public int sortingOrder;
-        public int index;
     }
 
     // Unity's Script Execution Order lists the EventSystem at -1000: touches are handled before the scripts' Update.
@@ -82,9 +79,8 @@ namespace UnityEngine.EventSystems
             int drawIndex = 0;
             foreach (GameObject root in Engine.LiveObjects().Where(g => g.transform.parent == null && g.activeInHierarchy))
                 Collect(root.transform, null, eventData.position, ref drawIndex, hits);
-            int i = 0;
             foreach (var h in hits.OrderByDescending(h => h.order).ThenByDescending(h => h.depth))
-                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject, depth = h.depth, sortingOrder = h.order, index = i++ });
+                raycastResults.Add(new RaycastResult { gameObject = h.g.gameObject });
         }
 
         // Walks the hierarchy in draw order (parents before children, earlier siblings first).
