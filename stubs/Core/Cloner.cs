@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         static readonly Assembly stubs = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -24,7 +24,7 @@ namespace UnityEngine
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component c) CopyFields(c, pair.Value, map);
                 clone.name = src.name + "(Clone)";
-                if (parent != null) clone.transform.SetParent(parent, worldSpace);
+                if (parent != null) clone.transform.SetParent(parent, false);
                 if (position.HasValue) clone.transform.position = position.Value;
                 if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             }
