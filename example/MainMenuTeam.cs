@@ -106,6 +106,7 @@ public static partial class Scenes
             section.GetComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
             section.gameObject.AddComponent<VerticalLayoutGroup>().spacing = 10f;
             ((RectTransform)section.transform).sizeDelta = new Vector2(800f, 0f);
+            ((RectTransform)section.transform).pivot = new Vector2(0.5f, 1f);
             section.position = menuSections[i];
             section.slotsList = new List<CardSlot>();
             UIText(menuSections[i] + "Title", section.transform, Vector2.zero, new Vector2(800f, 50f), menuSectionTitles[i]);

@@ -13,6 +13,7 @@ public class MainMenuTests : SceneTest
     static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
     static bool Active(string name) => Find(name).activeInHierarchy;
     static bool On(string name) => Find(name).GetComponent<Button>().interactable;
+    static float Top(string name) { var c = new Vector3[4]; ((RectTransform)Find(name).transform).GetWorldCorners(c); return c[1].y; }
     static Transform SlotOf(string card) => Find(card).GetComponent<PlayerCard>().currentSlot.transform;
 
     // The menu after the start's transition; with the team panel open.
@@ -118,7 +119,10 @@ public class MainMenuTests : SceneTest
     {
         Team();
         var sr = Find("BenchCards").GetComponent<ScrollRect>();
-        Run("tap DLButton");
+        Run("tap DFButton");
+        Assert.Equal(Top("BenchViewport"), Top("DefenderTitle"), 2);
+        Assert.False(On("DFButton"));
+        Run("wait 2", "tap DLButton");
         Assert.Equal(0f, sr.verticalNormalizedPosition, 3);
         Assert.False(On("DLButton"));
         Run("wait 2", "swipe BenchCards 0 -900");
