@@ -28,7 +28,7 @@ public class MainMenuTests : SceneTest
         Run("wait 150");
         Assert.False(Active("Container"));
         Assert.False(Active("TeamWindow"));
-        Assert.Equal("idle-0", Find("TeamDisplay1").GetComponent<Image>().sprite.name);
+        Assert.Equal("felix-idle-0", Find("TeamDisplay1").GetComponent<Image>().sprite.name);
         Assert.True(AudioManager.Instance.bgmSource.isPlaying);
         Assert.Equal("MainMenuTheme", AudioManager.Instance.bgmSource.clip.name);
     }
@@ -38,10 +38,10 @@ public class MainMenuTests : SceneTest
     {
         Team();
         Assert.Equal("felix,rudo,raxo,lupo,leonel", Keys);
-        Assert.Equal(new[] { "felix", "PT", "8", "1", "3/2" }, new[] { "Name", "Position", "Average", "Level", "Copies" }.Select(n => Find("felix").transform.Find(n).GetComponent<TextMeshProUGUI>().text));
+        Assert.Equal(new[] { "Félix", "PT", "8", "1", "3/2" }, new[] { "Name", "Position", "Average", "Level", "Copies" }.Select(n => Find("Félix").transform.Find(n).GetComponent<TextMeshProUGUI>().text));
         Assert.Equal(FootballPosition.Goalkeeper.GetColor(), Find("TeamSlot1").GetComponent<Image>().color);
-        Assert.Equal(new[] { "rako", "toby" }, Find("MidfielderSlots").GetComponentsInChildren<PlayerCard>().Select(c => c.name));
-        Assert.Equal("ulmo", Find("GoalkeeperSlots").GetComponentInChildren<PlayerCard>().name);
+        Assert.Equal(new[] { "Rako", "Toby" }, Find("MidfielderSlots").GetComponentsInChildren<PlayerCard>().Select(c => c.name));
+        Assert.Equal("Ulmo", Find("GoalkeeperSlots").GetComponentInChildren<PlayerCard>().name);
         Assert.Equal("1-2-1 Equilibrado", Text("FormationName") + " " + Text("StyleName"));
     }
 
@@ -49,10 +49,10 @@ public class MainMenuTests : SceneTest
     public void CardInfo_UpgradeRefusedWithoutCopies_DebugKeys_Close()
     {
         Team();
-        Run("tap felix");
-        Assert.Equal("felix 1 3/2", Text("InfoName") + " " + Text("InfoLevel") + " " + Text("InfoCopies"));
+        Run("tap Félix");
+        Assert.Equal("Félix 1 3/2", Text("InfoName") + " " + Text("InfoLevel") + " " + Text("InfoCopies"));
         Run("tap UpgradeButton");
-        Assert.Equal("2 1/4 2", Text("InfoLevel") + " " + Text("InfoCopies") + " " + Find("felix").transform.Find("Level").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("2 1/4 2", Text("InfoLevel") + " " + Text("InfoCopies") + " " + Find("Félix").transform.Find("Level").GetComponent<TextMeshProUGUI>().text);
         Run("tap UpgradeButton");                       // 1 copy of 4: refused
         Assert.Equal("2 1/4", Text("InfoLevel") + " " + Text("InfoCopies"));
         Run("key Alpha1", "key Alpha1", "key Alpha0", "key Alpha2", "key Alpha2", "key Alpha9");
@@ -65,12 +65,12 @@ public class MainMenuTests : SceneTest
     public void ChangePanel_Swaps_OffForTwoBenchCards_Cancels()
     {
         Team();
-        Run("tap felix", "tap InfoChangeButton", "tap ulmo");
+        Run("tap Félix", "tap InfoChangeButton", "tap Ulmo");
         Assert.True(On("ChangeButton"));
         Run("tap ChangeButton");
         Assert.Equal("ulmo,rudo,raxo,lupo,leonel", Keys);
         Assert.False(Active("CardChangePanel"));
-        Run("tap coraza", "tap InfoChangeButton", "tap toby");
+        Run("tap Coraza", "tap InfoChangeButton", "tap Toby");
         Assert.False(On("ChangeButton"));
         Run("tap CancelButton");
         Assert.False(Active("FocusOverlay"));
@@ -82,25 +82,25 @@ public class MainMenuTests : SceneTest
     public void Drag_TeamOntoTeamSwaps_BenchOntoTeamCrosses_OnNothingOrBenchReturnsToSlot()
     {
         Team();
-        Run("drag felix FormationName", "drag rako toby");     // on no slot; bench onto bench
+        Run("drag Félix FormationName", "drag Rako Toby");     // on no slot; bench onto bench
         Assert.Equal("felix,rudo,raxo,lupo,leonel", Keys);
         Assert.False(Active("CardInfoPanel"));
-        Assert.Equal("TeamSlot1", SlotOf("felix").name);
-        Assert.Equal(Host.ScreenCenter(Find("TeamSlot1")), Host.ScreenCenter(Find("felix")));
-        Assert.True(SlotOf("rako").IsChildOf(Find("MidfielderSlots").transform));
+        Assert.Equal("TeamSlot1", SlotOf("Félix").name);
+        Assert.Equal(Host.ScreenCenter(Find("TeamSlot1")), Host.ScreenCenter(Find("Félix")));
+        Assert.True(SlotOf("Rako").IsChildOf(Find("MidfielderSlots").transform));
 
-        Run("drag felix rudo");
+        Run("drag Félix Rudo");
         Assert.Equal("rudo,felix,raxo,lupo,leonel", Keys);
-        Assert.Equal(new[] { "rudo", "felix" }, Host.Get<PlayerCard[]>(P.teamCards, "currentCardsArray").Take(2).Select(c => c.name));
-        Assert.Equal("TeamSlot2", SlotOf("felix").name);
-        Assert.Equal("TeamSlot1", SlotOf("rudo").name);
+        Assert.Equal(new[] { "Rudo", "Félix" }, Host.Get<PlayerCard[]>(P.teamCards, "currentCardsArray").Take(2).Select(c => c.name));
+        Assert.Equal("TeamSlot2", SlotOf("Félix").name);
+        Assert.Equal("TeamSlot1", SlotOf("Rudo").name);
 
-        Run("drag ulmo felix");
+        Run("drag Ulmo Félix");
         Assert.Equal("rudo,ulmo,raxo,lupo,leonel", Keys);
-        Assert.Equal(CardZone.Bench, Find("felix").GetComponent<PlayerCard>().currentZone);
-        Assert.True(SlotOf("felix").IsChildOf(Find("GoalkeeperSlots").transform));
+        Assert.Equal(CardZone.Bench, Find("Félix").GetComponent<PlayerCard>().currentZone);
+        Assert.True(SlotOf("Félix").IsChildOf(Find("GoalkeeperSlots").transform));
         Assert.Contains(P.currentBenchCharactersList, c => c.key == "felix");
-        Assert.Equal("TeamSlot2", SlotOf("ulmo").name);
+        Assert.Equal("TeamSlot2", SlotOf("Ulmo").name);
     }
 
     [Fact]
@@ -145,12 +145,12 @@ public class MainMenuTests : SceneTest
     public void Quit_SavesTeam_NextStartLoadsIt()
     {
         Team();
-        Run("drag felix rudo", "tap FormationsTabButton", "tap DefendingButton", "wait 30", "quit");
+        Run("drag Félix Rudo", "tap FormationsTabButton", "tap DefendingButton", "wait 30", "quit");
         Assert.Equal(60, PlayerPrefs.GetInt("FpsLimit"));
         Restart();
         Team();
         Assert.Equal("rudo,felix,raxo,lupo,leonel", Keys);
-        Assert.Equal("TeamSlot1", SlotOf("rudo").name);
+        Assert.Equal("TeamSlot1", SlotOf("Rudo").name);
         Assert.Equal("1-1-2", Text("FormationName"));
     }
 
@@ -185,8 +185,11 @@ public class MainMenuTests : SceneTest
     public void CloseRefreshesMenuTeam_PlayFadesIntoGameWithIt()
     {
         Team();
-        Run("drag ulmo felix", "tap FormationsTabButton", "tap AttackingButton", "wait 30", "tap CloseTeamButton");
+        Run("drag Ulmo Félix", "tap FormationsTabButton", "tap AttackingButton", "wait 30");
+        Assert.Equal("felix-idle-0", Find("TeamDisplay1").GetComponent<Image>().sprite.name);
+        Run("tap CloseTeamButton");
         Assert.False(Active("TeamWindow"));
+        Assert.Equal("ulmo-idle-0", Find("TeamDisplay1").GetComponent<Image>().sprite.name);
         Assert.Equal("ulmo", TeamDataHolder.Instance.GetTeam1()[0].key);
         Assert.Equal(TacticType.Attacking.GetPositionsArray(), TeamDataHolder.Instance.GetTeam1Positions());
         Run("tap PlayButton", "wait 100");

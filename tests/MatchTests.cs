@@ -32,8 +32,8 @@ public class MatchTests : SceneTest
     public void KickOff_PlacesBothTeams_ShowsLineups_StartsTimerWhistleAndMusic()
     {
         Load("Game");
-        Assert.Equal("felix", Txt("Team1Lineup_1Name"));
-        Assert.Equal("rayo", Txt("Team2Lineup_5Name"));
+        Assert.Equal("Félix", Txt("Team1Lineup_1Name"));
+        Assert.Equal("Rayo", Txt("Team2Lineup_5Name"));
         Assert.Equal(new Vector3(-17.5f, 0, 0), T1(1).startPosition);
         Assert.Equal(new Vector3(3.5f, 0, 0), T2(5).startPosition);
         Assert.Equal(-3.5f, T1(5).transform.position.x);
@@ -116,7 +116,7 @@ public class MatchTests : SceneTest
         T2(1).transform.position = new Vector3(17.5f, 1, -9);
         Give(T1(5), 13, 0);
         Run("key J", "wait 2");
-        Assert.Equal("shoot-0", T1(5).sr.sprite.name);
+        Assert.Equal("leonel-shoot-0", T1(5).sr.sprite.name);
         Assert.Contains(Host.AllObjects(), g => g.name == "SoundFX(Clone)" && g.GetComponent<AudioSource>().lastOneShot.name == "kick");
         Run("wait 60");
         Assert.Equal(1, MM.Team1Points);
@@ -142,7 +142,7 @@ public class MatchTests : SceneTest
         Assert.NotEqual(T2(2), MM.GetBallOwner());
         Assert.Null(T2(2).ball);
         Assert.Equal((int)SoccerPlayer.PlayerStates.Stunned, T2(2).playerState);
-        Assert.StartsWith("stunned-", T2(2).sr.sprite.name);
+        Assert.StartsWith("coraza-stunned-", T2(2).sr.sprite.name);
     }
 
     [Fact]
@@ -185,7 +185,7 @@ public class MatchTests : SceneTest
         Give(T1(5), -6, -8).lookDirection = Vector3.right;
         Run("key Q", "wait 2");
         Assert.Equal("Super Disparo", Txt("AbilityName"));
-        Assert.Equal("leonel", Txt("AbilityPlayerName"));
+        Assert.Equal("Leonel", Txt("AbilityPlayerName"));
         Assert.True(MM.managerAnimacionHabilidades.fadeIn);
         Assert.True(Meter < 0.05f);
         Run("wait 30");
@@ -211,7 +211,7 @@ public class MatchTests : SceneTest
         Assert.Equal(0.1f, Time.timeScale, 3);
         Run("key E", "wait 2");
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal("felix", Txt("AbilityPlayerName"));
+        Assert.Equal("Félix", Txt("AbilityPlayerName"));
     }
 
     [Fact]
@@ -238,7 +238,7 @@ public class MatchTests : SceneTest
         Assert.Equal(T1(5).transform, winCam.Follow);
         CustomAnimator[] team = Enumerable.Range(1, 5).Select(i => Find("GameOverChar" + i).GetComponent<CustomAnimator>()).ToArray();
         Assert.Equal(MM.Team1.Select(p => p.character), team.Select(a => a.character));
-        Assert.All(team, a => Assert.StartsWith("idle-", a.GetComponent<Image>().sprite.name));
+        Assert.All(team, a => Assert.StartsWith(a.character.key + "-idle-", a.GetComponent<Image>().sprite.name));
 
         Run("tap RematchButton", "wait 60");
         Assert.Equal((0, 0, "0"), (MM.Team1Points, MM.Team2Points, Txt("Team1Score")));    // one point off each side that has one
@@ -261,8 +261,8 @@ public class MatchTests : SceneTest
     {
         KickOff();
         Run("wait 60");
-        Assert.Equal("rayo\n[Guepardo]", Txt("CharInfo2Name"));
-        Assert.StartsWith("leonel", Txt("CharInfo1Name"));
+        Assert.Equal("Rayo\n[Guepardo]", Txt("CharInfo2Name"));
+        Assert.StartsWith("Leonel", Txt("CharInfo1Name"));
         Give(T1(3), -6, -8);
         Run("key L", "stick 0.9 0 20");
         Transform icon = Find("PlayerIcon").transform;
@@ -270,7 +270,7 @@ public class MatchTests : SceneTest
         Assert.Equal(T1(3).transform.position.z, icon.position.z, 1);
         Assert.True(Find("IconCircle").activeSelf);
         Assert.Equal(T1(3).GetStaminaRatio(), Find("StaminaBar").GetComponent<Slider>().value, 2);
-        Assert.StartsWith("lupo", Txt("CharInfo1Name"));
+        Assert.StartsWith("Lupo", Txt("CharInfo1Name"));
     }
 
     [Fact]
@@ -283,17 +283,19 @@ public class MatchTests : SceneTest
         Run($"tap AddCard{i}");
         SoccerPlayer p = MM.Team1.Single(x => x.character == card);
         Assert.Equal(card, p.sr.GetComponent<CustomAnimator>().character);
+        Run("wait 2");
+        Assert.StartsWith(card.key + "-idle-", p.sr.sprite.name);
     }
 
     [Fact]
     public void Animation_FollowsEachPlayersState_CameraFollowsTheBall()
     {
         KickOff();
-        Assert.StartsWith("idle-", T1(5).sr.sprite.name);
+        Assert.StartsWith("leonel-idle-", T1(5).sr.sprite.name);
         Run("wait 10");
-        Assert.StartsWith("run-", T2(5).sr.sprite.name);
+        Assert.StartsWith("rayo-run-", T2(5).sr.sprite.name);
         Run("key J", "wait 2");
-        Assert.StartsWith("tackle-", T1(5).sr.sprite.name);
+        Assert.StartsWith("leonel-tackle-", T1(5).sr.sprite.name);
         Run("wait 120");
         Transform cam = Find("Main Camera").transform, ball = MM.ball.transform;
         Vector3 target = ball.parent != null ? ball.parent.position : ball.position;

@@ -21,9 +21,9 @@ public class OtherScenesTests : SceneTest
 
         Run("tap AddRakoButton", "tap RivalAddFelixButton");
 
-        Assert.Equal(("rako", "mediocampo3-small"), (Text("PlayerMidfielder1Text"), Sprite("PlayerMidfielder1Slot")));
+        Assert.Equal(("Rako", "mediocampo3-small"), (Text("PlayerMidfielder1Text"), Sprite("PlayerMidfielder1Slot")));
         Assert.Equal("Toby", Text("PlayerMidfielder2Text"));
-        Assert.Equal(("felix", "portero1-small"), (Text("RivalGoalkeeperText"), Sprite("RivalGoalkeeperSlot")));
+        Assert.Equal(("Félix", "portero1-small"), (Text("RivalGoalkeeperText"), Sprite("RivalGoalkeeperSlot")));
         Assert.Equal(5, PlayerTeam.jugadores.Count);
     }
 
@@ -35,8 +35,8 @@ public class OtherScenesTests : SceneTest
 
         Run("tap AddRayoButton");
 
-        Assert.Equal(new[] { "Félix", "Rudo", "Lupo", "Toby", "rayo" }, PlayerTeam.jugadores.Select(j => j.name));
-        Assert.Equal(("rayo", "delantero2-small"), (Text("PlayerStrikerText"), Sprite("PlayerStrikerSlot")));
+        Assert.Equal(new[] { "Félix", "Rudo", "Lupo", "Toby", "Rayo" }, PlayerTeam.jugadores.Select(j => j.name));
+        Assert.Equal(("Rayo", "delantero2-small"), (Text("PlayerStrikerText"), Sprite("PlayerStrikerSlot")));
     }
 
     [Fact]
