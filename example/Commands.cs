@@ -1,9 +1,10 @@
 // The typed commands that stand for a player's touches, keys and joystick, and `show`, which prints what the
-// screen shows.
+// screen shows, with each active camera and each playing particle system.
 using System;
 using System.Globalization;
 using System.Linq;
 using TMPro;
+using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -125,6 +126,9 @@ public static class Commands
                     case Button btn: Console.WriteLine($"button {go.name}: {(btn.interactable ? "on" : "off")} {where}"); break;
                     case Slider s: Console.WriteLine($"slider {go.name}: {s.value:F1}"); break;
                     case SpriteRenderer sr when sr.enabled: Console.WriteLine($"sprite {go.name}: {sr.sprite?.name ?? "-"} {where}"); break;
+                    case Camera: Console.WriteLine($"camera {go.name}: {where}"); break;
+                    case CinemachineCamera v: Console.WriteLine($"camera {go.name}: priority {v.Priority} follows {(v.Follow != null ? v.Follow.name : "-")} {where}"); break;
+                    case ParticleSystem ps when ps.isPlaying: Console.WriteLine($"particles {go.name}: playing {where}"); break;
                 }
             }
         }

@@ -66,9 +66,9 @@ public static partial class Scenes
         // The page indicator: a dot per page and the indicator that slides between them.
         var indicatorBar = UI<RectTransform>("PageIndicator", safe, new Vector2(0f, -480f), new Vector2(300f, 60f));
         var dots = new RectTransform[3];
-        for (int i = 0; i < 3; i++) dots[i] = UIImage("Dot" + (i + 1), indicatorBar, new Vector2(-80f + 80f * i, 0f), new Vector2(30f, 30f), Color.gray).rectTransform;
+        for (int i = 0; i < 3; i++) dots[i] = UIImage("Dot" + (i + 1), indicatorBar, new Vector2(-80f + 80f * i, 0f), new Vector2(30f, 30f), Color.gray, Resources.Load<Sprite>("page-dot")).rectTransform;
         var swiper = pagesRT.gameObject.AddComponent<PageSwiper>();
-        Host.Set(swiper, "indicatorRT", UIImage("Indicator", indicatorBar, dots[0].anchoredPosition, new Vector2(40f, 40f), Color.white).rectTransform);
+        Host.Set(swiper, "indicatorRT", UIImage("Indicator", indicatorBar, dots[0].anchoredPosition, new Vector2(40f, 40f), Color.white, Resources.Load<Sprite>("page-indicator")).rectTransform);
         Host.Set(swiper, "dotRTsArray", dots);
         Host.Set(swiper, "maxPage", 3);
         Host.Set(swiper, "tweenTime", 0.3f);

@@ -156,6 +156,7 @@ public static partial class Scenes
         ((RectTransform)go.transform).sizeDelta = new Vector2(140f, 200f);
         Image border = go.AddComponent<Image>();
         border.color = new Color(1f, 1f, 1f, 0.3f);
+        border.sprite = Resources.Load<Sprite>("slot-border");
         var slot = go.AddComponent<CardSlot>();
         slot.slotRT = Stretch(Node("CardHolder", go.transform));
         Host.Set(slot, "borderImage", border);

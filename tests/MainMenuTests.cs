@@ -23,14 +23,14 @@ public class MainMenuTests : SceneTest
     [Fact]
     public void Start_FadesOut_ShowsTeam_PlaysMusic()
     {
-        Load("MainMenu");
+        string printed = Printed(() => Load("MainMenu"));
         Assert.True(Active("Container"));
         Run("wait 150");
         Assert.False(Active("Container"));
         Assert.False(Active("TeamWindow"));
         Assert.Equal("felix-idle-0", Find("TeamDisplay1").GetComponent<Image>().sprite.name);
         Assert.True(AudioManager.Instance.bgmSource.isPlaying);
-        Assert.Equal("MainMenuTheme", AudioManager.Instance.bgmSource.clip.name);
+        Assert.Contains("sound  BGMSource: MainMenuTheme", printed);
     }
 
     [Fact]
@@ -109,7 +109,7 @@ public class MainMenuTests : SceneTest
         Team();
         Run("tap FormationsTabButton", "tap UltraDefendingButton", "wait 30");
         Assert.Equal(new Vector2(-110f, 230f), ((RectTransform)Find("TeamSlot2").transform).anchoredPosition);
-        Assert.Equal(FootballPosition.Defender.GetColor(), Find("TeamSlot4").GetComponent<Image>().color);
+        Assert.Contains("image  TeamSlot4: slot-border " + FootballPosition.Defender.GetColor(), Printed("show"));
         Assert.Equal("1-3 Ultra Defensivo", Text("FormationName") + " " + Text("StyleName"));
         Assert.Equal(TacticType.UltraDefending, P.currentTeamTacticType);
     }
@@ -161,7 +161,7 @@ public class MainMenuTests : SceneTest
         var sr = Find("Pages").GetComponent<ScrollRect>();
         Run("swipe Pages -900 0", "wait 30");
         Assert.Equal(0.5f, sr.horizontalNormalizedPosition, 3);
-        Assert.Equal(Find("Dot2").transform.position, Find("Indicator").transform.position);
+        Assert.Contains($"image  Indicator: page-indicator #FFFFFFFF fill 1.00 at {Host.ScreenCenter(Find("Dot2"))}", Printed("show"));
         Run("swipe Pages 200 0", "wait 30");                 // too short: back to page 2
         Assert.Equal(0.5f, sr.horizontalNormalizedPosition, 3);
     }

@@ -39,13 +39,13 @@ public class MatchTests : SceneTest
         Assert.Equal(-3.5f, T1(5).transform.position.x);
         Run("wait 60");
         Assert.Equal("01:00", Txt("MatchTime"));
-        Run("tap StartButton", "wait 90");
+        string printed = Printed("tap StartButton", "wait 90");
         Assert.False(Find("StartPanel").activeSelf);
         Assert.True(Find("Joystick").activeInHierarchy);
         Assert.Equal("00:58", Txt("MatchTime"));
         Assert.Equal(T1(5), MM.playerControl);
-        Assert.Equal("start-whistle", AudioManager.Instance.sfxSource.lastOneShot.name);
-        Assert.Equal("match-bgm", AudioManager.Instance.bgmSource.clip.name);
+        Assert.Contains("sound  SFXSource: start-whistle", printed);
+        Assert.Contains("sound  BGMSource: match-bgm", printed);
         Assert.True(AudioManager.Instance.bgmSource.isPlaying);
     }
 
@@ -60,8 +60,10 @@ public class MatchTests : SceneTest
         Run("key W 30");
         Assert.True(me.transform.position.z > p0.z + 1);
         Run("key L", "stick 0 -0.9 30");
-        Assert.True(me.particula.isPlaying);
+        Assert.Contains("particles Team1_5 RunParticles: playing", Printed("show"));
         Assert.True(me.GetStaminaRatio() < 1);
+        Run("key L");
+        Assert.DoesNotContain("RunParticles", Printed("show"));
         Give(T2(2), 8, 8);
         Assert.Equal(me, MM.playerControl);
         Run("key K");
@@ -115,14 +117,13 @@ public class MatchTests : SceneTest
         KickOff();
         T2(1).transform.position = new Vector3(17.5f, 1, -9);
         Give(T1(5), 13, 0);
-        Run("key J", "wait 2");
+        Assert.Contains("sound  SoundFX(Clone): kick", Printed("key J", "wait 2"));
         Assert.Equal("leonel-shoot-0", T1(5).sr.sprite.name);
-        Assert.Contains(Host.AllObjects(), g => g.name == "SoundFX(Clone)" && g.GetComponent<AudioSource>().lastOneShot.name == "kick");
-        Run("wait 60");
+        string printed = Printed("wait 60");
         Assert.Equal(1, MM.Team1Points);
         Assert.Equal("1", Txt("Team1Score"));
         Assert.Equal("0", Txt("Team2Score"));
-        Assert.Contains(Host.AllObjects(), g => g.name == "SoundFX(Clone)" && g.GetComponent<AudioSource>().lastOneShot.name == "goal");
+        Assert.Contains("sound  SoundFX(Clone): goal", printed);
         Run("wait 180");
         Assert.All(MM.Team1.Concat(MM.Team2), p => Assert.Equal((int)SoccerPlayer.PlayerStates.AutoMove, p.playerState));
         Run("wait 150");
@@ -152,10 +153,9 @@ public class MatchTests : SceneTest
         SoccerPlayer.probabilityAtajada = 0;
         Give(T1(5), 0, 9);
         T1(5).lookDirection = Vector3.forward;
-        Run("key J", "wait 40");
+        Assert.Contains("sound  SFXSource: bounce", Printed("key J", "wait 40"));
         Assert.Equal(0, SoccerPlayer.probabilityAtajada);
         Assert.Equal(11.65f, MM.ball.transform.position.z, 3); // stopped at WallTop's face (z 12) less its radius
-        Assert.Equal("bounce", AudioManager.Instance.sfxSource.lastOneShot.name);
         Give(T1(5), 8, 0);
         T1(5).lookDirection = Vector3.right;
         Run("key J", "wait 2");
@@ -222,20 +222,21 @@ public class MatchTests : SceneTest
         Give(T1(5), 13, 0);
         Run("key J");
         var msgs = new HashSet<string>();
-        for (int i = 0; i < 62 * 4; i++)
+        string printed = Printed(() =>
         {
-            Run("wait 15");
-            foreach (SuddenMsg m in Host.AllObjects().Select(g => g.GetComponent<SuddenMsg>()).Where(m => m != null)) msgs.Add(m.GetComponent<Text>().text);
-        }
+            for (int i = 0; i < 62 * 4; i++)
+            {
+                Run("wait 15");
+                foreach (SuddenMsg m in Host.AllObjects().Select(g => g.GetComponent<SuddenMsg>()).Where(m => m != null)) msgs.Add(m.GetComponent<Text>().text);
+            }
+        });
         Assert.Equal(new HashSet<string> { "3", "2", "1" }, msgs);
-        Assert.Equal("whistle", AudioManager.Instance.sfxSource.lastOneShot.name);
+        Assert.EndsWith("sound  SFXSource: whistle", printed.Trim());
         Assert.True(Find("GameOverPanel").activeSelf);
         Assert.False(Find("Joystick").activeInHierarchy);
         Assert.Equal("1-0", Txt("PointsText"));
         Assert.Equal("¡Victoria!", Txt("TitleText"));
-        var winCam = Find("WinVCam").GetComponent<Unity.Cinemachine.CinemachineCamera>();
-        Assert.Equal(1, winCam.Priority);
-        Assert.Equal(T1(5).transform, winCam.Follow);
+        Assert.Contains("camera WinVCam: priority 1 follows Team1_5 ", Printed("show"));
         CustomAnimator[] team = Enumerable.Range(1, 5).Select(i => Find("GameOverChar" + i).GetComponent<CustomAnimator>()).ToArray();
         Assert.Equal(MM.Team1.Select(p => p.character), team.Select(a => a.character));
         Assert.All(team, a => Assert.StartsWith(a.character.key + "-idle-", a.GetComponent<Image>().sprite.name));
@@ -301,5 +302,6 @@ public class MatchTests : SceneTest
         Vector3 target = ball.parent != null ? ball.parent.position : ball.position;
         Assert.Equal(0.5f * target.x, cam.position.x, 2);
         Assert.Equal(-15 + 0.5f * target.z, cam.position.z, 2);
+        Assert.Contains($"camera Main Camera: at {cam.position}", Printed("show"));
     }
 }

@@ -35,6 +35,19 @@ public abstract class SceneTest : IDisposable
 
     protected static GameObject Find(string name) => Host.FindObject(name);
 
+    // What the start prints meanwhile: the sounds that start and what `show` gives.
+    protected static string Printed(Action act)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try { act(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
+    protected static string Printed(params string[] commands) => Printed(() => Run(commands));
+
     public void Dispose()
     {
         Host.Reset();

@@ -1,4 +1,5 @@
-// Stand-in for Unity (UnityEngine, UnityEngine.Audio): audio keeps state only; nothing is heard.
+// Stand-in for Unity (UnityEngine, UnityEngine.Audio): audio keeps state only; nothing is heard. As the speaker's
+// stand-in, an AudioSource prints a line naming each clip it starts to play.
 using System;
 using System.Collections.Generic;
 
@@ -15,12 +16,16 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         [NonSerialized] float startedAt = -1f;
-        [NonSerialized] public AudioClip lastOneShot;
         public bool isPlaying => startedAt >= 0f && clip != null && (loop || Time.unscaledTime - startedAt < clip.length) && isActiveAndEnabled;
-        public void Play() => startedAt = Time.unscaledTime;
+        public void Play() { startedAt = Time.unscaledTime; Sound(clip); }
         public void Stop() => startedAt = -1f;
-        public void PlayOneShot(AudioClip c) => lastOneShot = c;
-        public void PlayOneShot(AudioClip c, float volumeScale) => lastOneShot = c;
+        public void PlayOneShot(AudioClip c) => Sound(c);
+        public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
+
+        void Sound(AudioClip c)
+        {
+            if (c != null) Console.WriteLine($"sound  {name}: {c.name}");
+        }
     }
 
     public class AudioListener : Behaviour { }
