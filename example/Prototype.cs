@@ -46,8 +46,8 @@ public static partial class Scenes
     {
         float[][] shapes =
         {
-            new float[] { -14, 0, -9, 0, -6, 0, -2, 3, -2, -3 },
             new float[] { -14, 0, -10, 3, -10, -3, -6, 0, -2, 0 },
+            new float[] { -14, 0, -9, 0, -6, 0, -2, 3, -2, -3 },
             new float[] { -14, 0, -9, 0, -5, 4, -5, -4, -2, 0 },
         };
         string[] names = { "Lineup_2-1-1", "Lineup_1-1-2", "Lineup_1-2-1" };

@@ -112,6 +112,11 @@ public class MainMenuTests : SceneTest
         Assert.Contains("image  TeamSlot4: slot-border " + FootballPosition.Defender.GetColor(), Printed("show"));
         Assert.Equal("1-3 Ultra Defensivo", Text("FormationName") + " " + Text("StyleName"));
         Assert.Equal(TacticType.UltraDefending, P.currentTeamTacticType);
+        // A second formation tapped mid-move, and the panel closed mid-move, still end in the last formation.
+        Run("tap UltraAttackingButton", "tap DefendingButton", "wait 30");
+        Assert.Equal(new Vector2(-110f, 115f), ((RectTransform)Find("TeamSlot2").transform).anchoredPosition);
+        Run("tap AttackingButton", "tap CloseTeamButton", "tap TeamButton", "wait 30");
+        Assert.Equal(new Vector2(330f, 115f), ((RectTransform)Find("TeamSlot4").transform).anchoredPosition);
     }
 
     [Fact]

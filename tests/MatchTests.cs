@@ -100,6 +100,15 @@ public class MatchTests : SceneTest
     }
 
     [Fact]
+    public void AI_ClosePlayersAreAllThoseInRange()
+    {
+        KickOff();
+        T2(2).transform.position = new Vector3(1, 1, -10);
+        T2(3).transform.position = new Vector3(2, 1, -10);
+        Assert.Equal(new[] { T2(2), T2(3) }, MM.GetClosePlayers(new Vector3(0, 1, -10), false, new List<SoccerPlayer>(), 3));
+    }
+
+    [Fact]
     public void Touch_AFreeBallIsPickedUp()
     {
         KickOff();
@@ -109,6 +118,28 @@ public class MatchTests : SceneTest
         Assert.Equal(T1(2), MM.GetBallOwner());
         Assert.Equal(MM.ball, T1(2).ball);
         Assert.Equal(T1(2), MM.playerControl);
+    }
+
+    [Fact]
+    public void Touch_AfterAFailedSaveTheGoalkeeperCatchesOnceAnotherTookTheBall()
+    {
+        var log = new List<string>();
+        Debug.Logged += (t, m) => log.Add(m);
+        KickOff();
+        Give(T1(5), 8, 0).lookDirection = Vector3.right;
+        Random.InitState(4);                                 // a seed whose save roll fails
+        Run("key J", "wait 2");
+        Assert.Contains("goalkeepercancatchFalse", log);
+        T1(2).transform.position = new Vector3(-6, 1, 8);
+        MM.ball.transform.position = new Vector3(-6.5f, 0.35f, 8);
+        Run("wait 5");
+        Assert.Equal(T1(2), MM.GetBallOwner());
+        T1(2).LoseBall();                                     // as a tackle frees it
+        MM.ball.Shoot(Vector3.zero, 0);
+        T2(1).transform.position = new Vector3(15, 1, 0);
+        MM.ball.transform.position = new Vector3(14.5f, 0.35f, 0);
+        Run("wait 5");
+        Assert.Equal(T2(1), MM.GetBallOwner());
     }
 
     [Fact]
@@ -159,7 +190,7 @@ public class MatchTests : SceneTest
         Give(T1(5), 8, 0);
         T1(5).lookDirection = Vector3.right;
         Run("key J", "wait 2");
-        Assert.Equal(81, SoccerPlayer.probabilityAtajada); // 75 + reflexes 14/20*10 + reach 12/20*10 - shot 14/20*10
+        Assert.Equal(80, SoccerPlayer.probabilityAtajada); // the defending keeper Ulmo: 75 + reflexes 13/20*10 + reach 12/20*10 - shot 14/20*10
     }
 
     [Fact]
@@ -212,6 +243,20 @@ public class MatchTests : SceneTest
         Run("key E", "wait 2");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Félix", Txt("AbilityPlayerName"));
+    }
+
+    [Fact]
+    public void Special_AGoalkeeperPlayingInTheFieldUsesItsAbilityAtItsOwnGoal_RaisesTheCatchChance()
+    {
+        Load("MainMenu");
+        Run("wait 150", "tap TeamButton", "drag Ulmo Rudo", "tap CloseTeamButton", "tap PlayButton", "wait 400", "tap StartButton", "wait 610");
+        Assert.Equal(("ulmo", FootballPosition.Defender), (T1(2).character.key, T1(2).currentFBPosition));
+        Give(T1(5), -9, 8).lookDirection = new Vector3(-11, 0, -8).normalized;
+        Run("key Q", "wait 35", "key E", "wait 610");                              // a striker's special aimed at Team 1's goal
+        Give(T1(2), -9, 0);
+        Run("key Q", "wait 2");
+        Assert.Equal("Ulmo", Txt("AbilityPlayerName"));
+        Assert.InRange(SoccerPlayer.probabilityAtajada, 95, 99);                    // the goalkeeper's ability alone
     }
 
     [Fact]
@@ -297,7 +342,9 @@ public class MatchTests : SceneTest
         Assert.StartsWith("rayo-run-", T2(5).sr.sprite.name);
         Run("key J", "wait 2");
         Assert.StartsWith("leonel-tackle-", T1(5).sr.sprite.name);
-        Run("wait 120");
+        Run("wait 20");
+        Assert.Equal("leonel-tackle-2", T1(5).sr.sprite.name);  // a finished animation that does not loop holds its last frame
+        Run("wait 100");
         Transform cam = Find("Main Camera").transform, ball = MM.ball.transform;
         Vector3 target = ball.parent != null ? ball.parent.position : ball.position;
         Assert.Equal(0.5f * target.x, cam.position.x, 2);

@@ -99,7 +99,8 @@ public class CustomAnimator : MonoBehaviour
             }
         }
 
-        frame = currentAnimation.initialFrame + (int)(frameTimer / frameDuration) % currentAnimation.duration;
+        // Sin loop, al terminar se queda en el último frame
+        frame = currentAnimation.initialFrame + (currentAnimation.loop ? (int)(frameTimer / frameDuration) % currentAnimation.duration : Mathf.Min((int)(frameTimer / frameDuration), currentAnimation.duration - 1));
 
         if (currentAnimation.loop)
         {

@@ -34,7 +34,9 @@ public class GameManager : MonoBehaviour
         }
         else if (Instance != this)
         {
+            Destroy(gameObject);
             Debug.LogWarning("Duplicado eliminado del objeto: '" + gameObject.name + "'", gameObject);
+            return;
         }
 
         QualitySettings.vSyncCount = 0;

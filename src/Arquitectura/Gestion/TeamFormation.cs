@@ -24,6 +24,16 @@ public class TeamFormation : MonoBehaviour
     [SerializeField] private float moveSlotsDuration;
     private Coroutine moveSlotsCT = null;
 
+    // Si el panel se desactivó durante la animación, mueve los slots a la formación actual al volver
+    private void OnEnable()
+    {
+        if (moveSlotsCT != null)
+        {
+            moveSlotsCT = null;
+            SetFormation(TeamPanel.Instance.currentTeamTacticType);
+        }
+    }
+
     // --------------------------------------------------
     // Métodos públicos
     // --------------------------------------------------
@@ -54,9 +64,10 @@ public class TeamFormation : MonoBehaviour
             return;
         }
 
+        // Si hay una animación en curso, la detiene para mover los slots a la nueva formación
         if (moveSlotsCT != null)
         {
-            return;
+            StopCoroutine(moveSlotsCT);
         }
         
         moveSlotsCT = StartCoroutine(MoveSlots(templatesArray));

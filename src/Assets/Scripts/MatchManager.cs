@@ -307,15 +307,15 @@ public class MatchManager : MonoBehaviour
 
         if (AudioManager.Instance != null)
         {
-            AudioManager.Instance.PlaySoundFXClip(goalSFX, toTeam1Goal ? Team2Goal.position : Team1Goal.position);
+            AudioManager.Instance.PlaySoundFXClip(goalSFX, toTeam1Goal ? Team1Goal.position : Team2Goal.position);
         }
 
-        List<SoccerPlayer> attackers = Team1.ToList().FindAll(x => x.character.position == FootballPosition.Striker).ToList();
+        List<SoccerPlayer> attackers = Team1.ToList().FindAll(x => x.currentFBPosition == FootballPosition.Striker).ToList();
         if (attackers.Count > 0)
             playerControl = attackers[UnityEngine.Random.Range(0, attackers.Count)];
         else
         {
-            attackers = Team1.ToList().FindAll(x => x.character.position == FootballPosition.Midfielder).ToList();
+            attackers = Team1.ToList().FindAll(x => x.currentFBPosition == FootballPosition.Midfielder).ToList();
 
             if (attackers.Count > 0)
                 playerControl = attackers[UnityEngine.Random.Range(0, attackers.Count)];
@@ -449,7 +449,6 @@ public class MatchManager : MonoBehaviour
             if (auxDis <= dis)
             {
                 fPlayers.Add(player);
-                dis = auxDis;
             }
         }
         fPlayers.OrderByDescending(x => Vector3.Distance(x.transform.position, position));
@@ -530,8 +529,8 @@ public class MatchManager : MonoBehaviour
         }
         else
         {
-            player1ShouldGetBall = GetClosestPlayer(ball.transform.position, true, new List<SoccerPlayer> { Team1.ToList().Find(x => x.character.position == FootballPosition.Goalkeeper) }, float.MaxValue);
-            player2ShouldGetBall = GetClosestPlayer(ball.transform.position, false, new List<SoccerPlayer> { Team2.ToList().Find(x => x.character.position == FootballPosition.Goalkeeper) }, float.MaxValue);
+            player1ShouldGetBall = GetClosestPlayer(ball.transform.position, true, new List<SoccerPlayer> { Team1.ToList().Find(x => x.currentFBPosition == FootballPosition.Goalkeeper) }, float.MaxValue);
+            player2ShouldGetBall = GetClosestPlayer(ball.transform.position, false, new List<SoccerPlayer> { Team2.ToList().Find(x => x.currentFBPosition == FootballPosition.Goalkeeper) }, float.MaxValue);
         }
     }
 
@@ -614,6 +613,7 @@ public class MatchManager : MonoBehaviour
             Team2PointsText.text = Team2Points.ToString();
         }
         matchTime = 60;
+        countDown = 3;
         Time.timeScale = 1;
         jostic.SetActive(true);
         buttons.SetActive(true);

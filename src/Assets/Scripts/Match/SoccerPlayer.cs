@@ -83,9 +83,9 @@ public class SoccerPlayer : MonoBehaviour
 
     private void SetInitialInfo()
     {
-        shotForce = 5 * (float) Math.Sqrt(character.baseShot + (20 - character.baseShot) * Math.Pow((lvl - 1) / 12 , 1));
-        moveSpeed = speedMult * 0.3f * 4 * (float)Math.Sqrt(character.baseSpeed + (20 - character.baseSpeed) * Math.Pow((lvl - 1) / 12, 1));
-        passForce = 5 * (float)Math.Sqrt(character.basePass + (20 - character.basePass) * Math.Pow((lvl - 1) / 12, 1));
+        shotForce = 5 * (float) Math.Sqrt(character.baseShot + (20 - character.baseShot) * Math.Pow((lvl - 1) / 12f , 1));
+        moveSpeed = speedMult * 0.3f * 4 * (float)Math.Sqrt(character.baseSpeed + (20 - character.baseSpeed) * Math.Pow((lvl - 1) / 12f, 1));
+        passForce = 5 * (float)Math.Sqrt(character.basePass + (20 - character.basePass) * Math.Pow((lvl - 1) / 12f, 1));
     }
 
     public float GetShotForce()
@@ -96,6 +96,7 @@ public class SoccerPlayer : MonoBehaviour
     public void UpdateCharacter(PlayerCharacter newCharacter)
     {
         character = newCharacter;
+        velocityoriginal = character.baseSpeed;
 
         SetInitialInfo();
 
@@ -1202,7 +1203,7 @@ public class SoccerPlayer : MonoBehaviour
                     if (ballOwner.currentFBPosition == FootballPosition.Goalkeeper)
                     {
                         point = ballOwner.transform.position + 3 * (transform.position - ballOwner.transform.position).normalized; point.y = 0;
-                        if (Vector2.Distance(point, transform.position) < 3)
+                        if (Vector2.Distance(new Vector2(point.x, point.z), new Vector2(transform.position.x, transform.position.z)) < 3)
                         {
                             point = transform.position;
                         }
@@ -1250,7 +1251,7 @@ public class SoccerPlayer : MonoBehaviour
         if (directionToGoal.magnitude < Math.Min(shotForce, 10))
         {
             bool noThreats = true;
-            Physics.CapsuleCast(transform.position, transform.position + 6 * moveVector.normalized, 1.5f, moveVector.normalized, out RaycastHit hit, 6, LayerMask.GetMask("Players"));
+            Physics.CapsuleCast(transform.position, transform.position + 6 * directionToGoal.normalized, 1.5f, directionToGoal.normalized, out RaycastHit hit, 6, LayerMask.GetMask("Players"));
             if (hit.collider != null && hit.collider.TryGetComponent<SoccerPlayer>(out SoccerPlayer player) && player.isTeam1 != isTeam1)
             {
                 noThreats = false;
@@ -1435,6 +1436,11 @@ public class SoccerPlayer : MonoBehaviour
         {
             probability = 25f;
         }
+        // Solo la habilidad del portero: sube la base 20 puntos, como contra la del delantero (de 5 a 25)
+        else if (!UltimateDelanteroActiva && UltimatePorteroActivo)
+        {
+            probability = 95f;
+        }
 
         probability += goalkeeperAtking.character.baseReflexes / goalkeeperAtking.character.maxReflexes * 10f + goalkeeperAtking.character.baseReach / goalkeeperAtking.character.maxReach * 10f - shooterBall.character.baseShot / shooterBall.character.maxShot * 10f;
         probability = (int)Mathf.Clamp(probability, 1, 99);
@@ -1468,6 +1474,7 @@ public class SoccerPlayer : MonoBehaviour
                     && (currentFBPosition != FootballPosition.Goalkeeper || goalkeeperCanCatch))
                 {
                     b.SetPlayerParent(transform);
+                    goalkeeperCanCatch = true;
                 }
             }
             else if (b.transform.parent.TryGetComponent<SoccerPlayer>(out SoccerPlayer ballOwner))
@@ -1557,7 +1564,8 @@ public class SoccerPlayer : MonoBehaviour
             {
                 randomAtaja = (int)UnityEngine.Random.Range(0f, 100f);
 
-                probabilityAtajada = (int)CalculateProbabilityAtajada();
+                // La probabilidad es la del portero del arco al que va el tiro
+                probabilityAtajada = (int)MatchManager.Instance.GetTeamGoalKeeper(hit.collider.transform == MatchManager.Instance.Team1Goal).CalculateProbabilityAtajada();
 
                 if (randomAtaja <= probabilityAtajada)
                 {

@@ -16,6 +16,7 @@ public class CharInfoUIElement : MonoBehaviour
             charName.text = "";
             charImage.color = new Color(0, 0, 0, 0);
             charIcon.color = new Color(0, 0, 0, 0);
+            currentPlayerName = null;
             return;
         }
 
