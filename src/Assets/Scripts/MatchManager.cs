@@ -310,12 +310,12 @@ public class MatchManager : MonoBehaviour
             AudioManager.Instance.PlaySoundFXClip(goalSFX, toTeam1Goal ? Team1Goal.position : Team2Goal.position);
         }
 
-        List<SoccerPlayer> attackers = Team1.ToList().FindAll(x => x.currentFBPosition == FootballPosition.Striker).ToList();
+        List<SoccerPlayer> attackers = GetTeamStrikers(true);
         if (attackers.Count > 0)
             playerControl = attackers[UnityEngine.Random.Range(0, attackers.Count)];
         else
         {
-            attackers = Team1.ToList().FindAll(x => x.currentFBPosition == FootballPosition.Midfielder).ToList();
+            attackers = GetTeamMidfielders(true);
 
             if (attackers.Count > 0)
                 playerControl = attackers[UnityEngine.Random.Range(0, attackers.Count)];
@@ -437,8 +437,6 @@ public class MatchManager : MonoBehaviour
 
         SoccerPlayer[] teamToTest = fromTeam1 ? Team1 : Team2;
 
-        float dis = range;
-
         foreach (SoccerPlayer player in teamToTest)
         {
             if (blackList.Contains(player))
@@ -446,7 +444,7 @@ public class MatchManager : MonoBehaviour
 
             float auxDis = Vector3.Distance(player.transform.position, position);
 
-            if (auxDis <= dis)
+            if (auxDis <= range)
             {
                 fPlayers.Add(player);
             }
@@ -529,8 +527,8 @@ public class MatchManager : MonoBehaviour
         }
         else
         {
-            player1ShouldGetBall = GetClosestPlayer(ball.transform.position, true, new List<SoccerPlayer> { Team1.ToList().Find(x => x.currentFBPosition == FootballPosition.Goalkeeper) }, float.MaxValue);
-            player2ShouldGetBall = GetClosestPlayer(ball.transform.position, false, new List<SoccerPlayer> { Team2.ToList().Find(x => x.currentFBPosition == FootballPosition.Goalkeeper) }, float.MaxValue);
+            player1ShouldGetBall = GetClosestPlayer(ball.transform.position, true, new List<SoccerPlayer> { GetTeamGoalKeeper(true) }, float.MaxValue);
+            player2ShouldGetBall = GetClosestPlayer(ball.transform.position, false, new List<SoccerPlayer> { GetTeamGoalKeeper(false) }, float.MaxValue);
         }
     }
 
