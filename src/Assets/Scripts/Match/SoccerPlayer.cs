@@ -116,7 +116,7 @@ public class SoccerPlayer : MonoBehaviour
 
     void Update()
     {
-        if (MatchManager.Instance == null || (MatchManager.Instance != null && MatchManager.Instance.GameIsActive()))
+        if (MatchManager.Instance == null || MatchManager.Instance.GameIsActive())
         {
             ManageInputs();
             CheckBallPass();
@@ -125,7 +125,7 @@ public class SoccerPlayer : MonoBehaviour
             CheckRun();
             Movement();
         }
-        else if ((int)(isTeam1 ? 1 : -1) * (MatchManager.Instance.Team1Points - MatchManager.Instance.Team2Points) > 0)
+        else if ((isTeam1 ? 1 : -1) * (MatchManager.Instance.Team1Points - MatchManager.Instance.Team2Points) > 0)
         {
             ManageVictoryMove();
         }
@@ -286,11 +286,11 @@ public class SoccerPlayer : MonoBehaviour
                 buttonPressedPase = false;
                 if (isTeam1)
                 {
-                    MatchManager.switchPlayer1CDTimer = 0.2f;
+                    MatchManager.switchPlayer1CDTimer = MatchManager.switchPlayerCD;
                 }
                 else
                 {
-                    MatchManager.switchPlayer2CDTimer = 0.2f;
+                    MatchManager.switchPlayer2CDTimer = MatchManager.switchPlayerCD;
                 }
             }
         }
@@ -630,7 +630,7 @@ public class SoccerPlayer : MonoBehaviour
             SoccerPlayer ballOwner = MatchManager.Instance.GetBallOwner();
             TestBall b = MatchManager.Instance.ball;
             Transform goal = isTeam1 ? MatchManager.Instance.Team1Goal : MatchManager.Instance.Team2Goal;
-            Rigidbody rb = b.GetComponent<Rigidbody>();
+            Rigidbody ballRb = b.GetComponent<Rigidbody>();
 
             Vector3 pos = b.transform.position;
             Vector3 dir = pos - transform.position; dir.y = 0;
@@ -640,7 +640,7 @@ public class SoccerPlayer : MonoBehaviour
             Vector2 defaultHitbox = hitbox;
 
           
-            Debug.DrawRay(rb.position, rb.linearVelocity.normalized * 100f, Color.red);
+            Debug.DrawRay(ballRb.position, ballRb.linearVelocity.normalized * 100f, Color.red);
 
             //DisparocontraArco
 
@@ -650,7 +650,7 @@ public class SoccerPlayer : MonoBehaviour
                 Debug.Log("ultimateActiva = " + UltimateDelanteroActiva);
                 int mask = ~(LayerMask.GetMask("Players") | LayerMask.GetMask("Stadium"));
                 
-                if(Physics.SphereCast(new Ray(rb.position, rb.linearVelocity.normalized), 0.5f, out RaycastHit hit, 100, mask, QueryTriggerInteraction.Collide))
+                if(Physics.SphereCast(new Ray(ballRb.position, ballRb.linearVelocity.normalized), 0.5f, out RaycastHit hit, 100, mask, QueryTriggerInteraction.Collide))
                 {
                     Debug.Log("Hit con: " + hit.collider.name + " | Tag: " + hit.collider.tag);
 
@@ -723,24 +723,24 @@ public class SoccerPlayer : MonoBehaviour
                     hitbox = defaultHitbox;
                     moveVector = dir;
 
-                    Vector3 ballVel = rb.linearVelocity;
+                    Vector3 ballVel = ballRb.linearVelocity;
                     ballVel.y = 0;
                     if (ballVel.magnitude > 1.5f)
                     {
                         print("Probabilidad de atajar: " + probabilityAtajada + " % | Random: " + randomAtaja);
                     }
 
-                        if (rb.linearVelocity.magnitude > 1.5f)
+                        if (ballRb.linearVelocity.magnitude > 1.5f)
                         {
 
-                            Vector3 usRelativeApCenter = transform.position - pos; usRelativeApCenter.y = 0;
+                            Vector3 ballToGoalkeeper = transform.position - pos; ballToGoalkeeper.y = 0;
 
-                            if (Vector3.Dot(ballVel, usRelativeApCenter) <= 0)
+                            if (Vector3.Dot(ballVel, ballToGoalkeeper) <= 0)
                             {
                                 return;
                             }
 
-                            if (Vector3.Dot(ballVel.normalized, usRelativeApCenter.normalized) > 0.9f)
+                            if (Vector3.Dot(ballVel.normalized, ballToGoalkeeper.normalized) > 0.9f)
                             {
                                 return;
                             }
@@ -835,9 +835,9 @@ public class SoccerPlayer : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 directionToFirstMidfielder = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position; directionToFirstMidfielder.y = 0;
-                    moveVector = directionToFirstMidfielder;
-                    if (directionToFirstMidfielder.magnitude > 10 && Math.Abs(directionToFirstMidfielder.x) > 4)
+                    Vector3 directionToGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position; directionToGoal.y = 0;
+                    moveVector = directionToGoal;
+                    if (directionToGoal.magnitude > 10 && Math.Abs(directionToGoal.x) > 4)
                     {
                         moveVector.z = 0;
                     }
@@ -909,7 +909,7 @@ public class SoccerPlayer : MonoBehaviour
                     Vector3 point = Vector3.zero;
                     if (ballOwner.currentFBPosition != FootballPosition.Goalkeeper)
                     {
-                        point.x = (float)Math.Clamp(isTeam1 ? ballOwner.transform.position.x - 3 : ballOwner.transform.position.x + 3, goal1.position.x + 1, goal2.position.x - 1);
+                        point.x = Math.Clamp(isTeam1 ? ballOwner.transform.position.x - 3 : ballOwner.transform.position.x + 3, goal1.position.x + 1, goal2.position.x - 1);
                         point.z = Math.Abs(transform.position.z) > 6 ? 0 : transform.position.z;
                         if (Math.Abs(ballOwner.transform.position.z - transform.position.z) < 3)
                         {
@@ -1005,9 +1005,9 @@ public class SoccerPlayer : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 directionToFirstMidfielder = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position; directionToFirstMidfielder.y = 0;
-                    moveVector = directionToFirstMidfielder;
-                    if (directionToFirstMidfielder.magnitude > 10 && Math.Abs(directionToFirstMidfielder.x) > 4)
+                    Vector3 directionToGoal = (isTeam1 ? MatchManager.Instance.Team2Goal : MatchManager.Instance.Team1Goal).position - transform.position; directionToGoal.y = 0;
+                    moveVector = directionToGoal;
+                    if (directionToGoal.magnitude > 10 && Math.Abs(directionToGoal.x) > 4)
                     {
                         moveVector.z = 0;
                     }
@@ -1079,7 +1079,7 @@ public class SoccerPlayer : MonoBehaviour
                     Vector3 point = Vector3.zero;
                     if (ballOwner.currentFBPosition != FootballPosition.Goalkeeper)
                     {
-                        point.x = (float)Math.Clamp(isTeam1 ? ballOwner.transform.position.x - 1 : ballOwner.transform.position.x + 1, goal1.position.x + 1, goal2.position.x - 1);
+                        point.x = Math.Clamp(isTeam1 ? ballOwner.transform.position.x - 1 : ballOwner.transform.position.x + 1, goal1.position.x + 1, goal2.position.x - 1);
                         point.z = Math.Abs(transform.position.z) < 5 ? (transform.position.z >= 0 ? +8 : -8) : transform.position.z;
                         if (Math.Abs(ballOwner.transform.position.z - transform.position.z) < 6)
                         {
@@ -1210,7 +1210,7 @@ public class SoccerPlayer : MonoBehaviour
                     }
                     else
                     {
-                        point.x = (float)Math.Clamp(MatchManager.Instance.GetMaxReachExceptPlayer(this) + (isTeam1 ? 3 : -3), goal1.position.x + 1, goal2.position.x - 1);
+                        point.x = Math.Clamp(MatchManager.Instance.GetMaxReachExceptPlayer(this) + (isTeam1 ? 3 : -3), goal1.position.x + 1, goal2.position.x - 1);
                         point.z = Math.Abs(transform.position.z) > 4 ? 0 : transform.position.z;
                         if (Math.Abs(ballOwner.transform.position.z - transform.position.z) < 2)
                         {
@@ -1417,10 +1417,10 @@ public class SoccerPlayer : MonoBehaviour
     public float CalculateProbabilityAtajada()
     {
       
-        SoccerPlayer goalkeeperAtking = MatchManager.Instance.GetTeamGoalKeeper(isTeam1);
-        SoccerPlayer shooterBall = MatchManager.Instance.lastShooter;
+        SoccerPlayer goalkeeper = MatchManager.Instance.GetTeamGoalKeeper(isTeam1);
+        SoccerPlayer shooter = MatchManager.Instance.lastShooter;
 
-        print("Alcance + reflejos " + goalkeeperAtking.character.baseReflexes + " + " + goalkeeperAtking.character.baseReach + " Tiro " + shooterBall.character.baseShot);
+        print("Alcance + reflejos " + goalkeeper.character.baseReflexes + " + " + goalkeeper.character.baseReach + " Tiro " + shooter.character.baseShot);
 
 
         float probability = 0f;
@@ -1442,7 +1442,7 @@ public class SoccerPlayer : MonoBehaviour
             probability = 95f;
         }
 
-        probability += goalkeeperAtking.character.baseReflexes / goalkeeperAtking.character.maxReflexes * 10f + goalkeeperAtking.character.baseReach / goalkeeperAtking.character.maxReach * 10f - shooterBall.character.baseShot / shooterBall.character.maxShot * 10f;
+        probability += goalkeeper.character.baseReflexes / goalkeeper.character.maxReflexes * 10f + goalkeeper.character.baseReach / goalkeeper.character.maxReach * 10f - shooter.character.baseShot / shooter.character.maxShot * 10f;
         probability = (int)Mathf.Clamp(probability, 1, 99);
         print("Probabilidad de atajada calculada: " + probability + " %");
         return probability;
@@ -1554,9 +1554,9 @@ public class SoccerPlayer : MonoBehaviour
     {
 
         int mask = ~(LayerMask.GetMask("Players") | LayerMask.GetMask("Stadium"));
-        Rigidbody rb = MatchManager.Instance.ball.GetComponent<Rigidbody>();
+        Rigidbody ballRb = MatchManager.Instance.ball.GetComponent<Rigidbody>();
 
-        if (Physics.SphereCast(new Ray(rb.position, rb.linearVelocity.normalized), 0.5f, out RaycastHit hit, 100, mask))
+        if (Physics.SphereCast(new Ray(ballRb.position, ballRb.linearVelocity.normalized), 0.5f, out RaycastHit hit, 100, mask))
         {
             Debug.Log("Hit con2: " + hit.collider.name + " | Tag2: " + hit.collider.tag);
 
