@@ -30,7 +30,7 @@ public class Settings : MonoBehaviour {
     }
 
     private float GetDecibels(float value) {
-        return !(value > 0f) ? -80f : 20f * Mathf.Log10(value / 100f);
+        return value > 0f ? 20f * Mathf.Log10(value / 100f) : -80f;
     }
     private void SetBGMVolume(float value) {
         mainMixer.SetFloat("BGM", GetDecibels(value));

@@ -36,10 +36,10 @@ public class TestCardDisplay : MonoBehaviour
             return;
         }
 
-        int IndexPlayer = MatchManager.Instance.Team1.ToList().FindIndex(x => x.character.position == cartaActual.position);
-        if (IndexPlayer >= 0)
+        int playerIndex = MatchManager.Instance.Team1.ToList().FindIndex(x => x.character.position == cartaActual.position);
+        if (playerIndex >= 0)
         {
-            MatchManager.Instance.Team1[IndexPlayer].UpdateCharacter(cartaActual);
+            MatchManager.Instance.Team1[playerIndex].UpdateCharacter(cartaActual);
             Debug.Log($"Carta agregada al equipo: {cartaActual.name} ({cartaActual.position})");
         }
         MatchManager.Instance.PrepareTeams();
@@ -61,13 +61,13 @@ public class TestCardDisplay : MonoBehaviour
         // Nombre y especie
         if (nameText != null)
         {
-            string speciesToCompare = cartaActual.species;
-            int index = speciesToCompare.IndexOf(' ');
+            string species = cartaActual.species;
+            int index = species.IndexOf(' ');
             if (index >= 0)
             {
-                speciesToCompare = speciesToCompare[..index];
+                species = species[..index];
             }
-            nameText.text = $"{cartaActual.name}\n[{speciesToCompare}]";
+            nameText.text = $"{cartaActual.name}\n[{species}]";
         }
 
         // Descripción

@@ -168,13 +168,12 @@ public class TeamPanel : MonoBehaviour
         initialTeamCharactersArray = new PlayerCharacter[teamSize];
 
         // Para cada clave recibida, buscamos su ítem correspondiente en la base de datos
-        for (int i = 0; i < teamSize;)
+        for (int i = 0; i < teamSize; i++)
         {
             var character = Array.Find(cardDatabase.characters, c => c.key == initialTeamKeysArray[i]);
 
             // Por si la clave no es válida, asignamos el primer personaje por defecto
             initialTeamCharactersArray[i] = character != null ? character : cardDatabase.characters[0];
-            i++;
         }
 
         // Clonamos los datos para que sean modificables sin modificar los datos ORIGINALES

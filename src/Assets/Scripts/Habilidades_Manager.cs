@@ -77,7 +77,7 @@ public class Habilidades_Manager : MonoBehaviour
                 return;
             }
 
-            if (Mathf.Abs(MatchManager.Instance.Team1Goal.transform.position.x - MatchManager.Instance.ball.transform.position.x) <= 12)
+            if (Mathf.Abs(MatchManager.Instance.Team1Goal.position.x - MatchManager.Instance.ball.transform.position.x) <= 12)
             {
                 Ejucuto_Habilidad = true;
                 cinemachineCamera.Follow = Ball_porteria.transform;
@@ -137,7 +137,7 @@ public class Habilidades_Manager : MonoBehaviour
                 print("No Apunte al arco del equipo 2");
                 return;
             }
-            if (Mathf.Abs(MatchManager.Instance.Team2Goal.transform.position.x - MatchManager.Instance.ball.transform.position.x) <= 12)
+            if (Mathf.Abs(MatchManager.Instance.Team2Goal.position.x - MatchManager.Instance.ball.transform.position.x) <= 12)
             {
                 int randomValue = (int)Random.Range(0f, 2f);
                 print("Random Value: " + randomValue);
@@ -147,14 +147,14 @@ public class Habilidades_Manager : MonoBehaviour
                     SoccerPlayer.probabilityAtajada = (int)player_NPC.CalculateProbabilityAtajada();
                     SoccerPlayer.randomAtaja = (int)Random.Range(0f, 100f);
                     SoccerPlayer.UltimatePorteroActivo = false;
-                    print(Mathf.Abs(MatchManager.Instance.Team2Goal.transform.position.x - MatchManager.Instance.ball.transform.position.x) + " Ulmo");
+                    print(Mathf.Abs(MatchManager.Instance.Team2Goal.position.x - MatchManager.Instance.ball.transform.position.x) + " Ulmo");
                     Debug.Log(player_NPC.character.name + " ha usado su habilidad de portero.");
                     MatchManager.Instance.managerAnimacionHabilidades.CanvasAnimation(player_NPC, player_NPC.character.abilitySprite, selectedAbility.AbilityName);
                     SoccerPlayer.UltimateDelanteroActiva = false;
                 }
                 else
                 {
-                    print(Mathf.Abs(MatchManager.Instance.Team2Goal.transform.position.x - MatchManager.Instance.ball.transform.position.x) + " Ulmo");
+                    print(Mathf.Abs(MatchManager.Instance.Team2Goal.position.x - MatchManager.Instance.ball.transform.position.x) + " Ulmo");
                     Debug.Log(player_NPC.character.name + " no ha podido utilizar su habilidad");
                     SoccerPlayer.UltimateDelanteroActiva = false;
                 }

@@ -18,11 +18,6 @@ public class MatchManager : MonoBehaviour
     public SoccerPlayer lastShooter { get; private set; }
     public bool playerCanControl = true;
 
-    public MatchManager()
-    {
-
-    }
-
     public SoccerPlayer playerControl;
     public TestBall ball;
 
@@ -82,7 +77,7 @@ public class MatchManager : MonoBehaviour
 
     private void Awake()
     {
-        Pormomento();
+        VerificarReferencias();
         Instance = this;
     }
 
@@ -433,7 +428,7 @@ public class MatchManager : MonoBehaviour
 
     public SoccerPlayer[] GetClosePlayers(Vector3 position, bool fromTeam1, List<SoccerPlayer> blackList, float range = float.MaxValue)
     {
-        List<SoccerPlayer> fPlayers = new List<SoccerPlayer>();
+        List<SoccerPlayer> closePlayers = new List<SoccerPlayer>();
 
         SoccerPlayer[] teamToTest = fromTeam1 ? Team1 : Team2;
 
@@ -446,12 +441,12 @@ public class MatchManager : MonoBehaviour
 
             if (auxDis <= range)
             {
-                fPlayers.Add(player);
+                closePlayers.Add(player);
             }
         }
-        fPlayers.OrderByDescending(x => Vector3.Distance(x.transform.position, position));
+        closePlayers.OrderByDescending(x => Vector3.Distance(x.transform.position, position));
 
-        return fPlayers.ToArray();
+        return closePlayers.ToArray();
     }
 
     void CalcTeamsMaxReach()
@@ -564,7 +559,7 @@ public class MatchManager : MonoBehaviour
         }
     }
 
-    void Pormomento()
+    void VerificarReferencias()
     {
         if (panelReinicio == null)
         {

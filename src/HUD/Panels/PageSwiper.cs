@@ -74,7 +74,7 @@ public class PageSwiper : MonoBehaviour
         // En el primer frame los datos pueden no estar listos
         yield return null;
 
-        currentPage = 1;
+        currentPage = minPage;
         UpdateIndicatorPosition(0f);
     }
     #endregion
@@ -97,7 +97,7 @@ public class PageSwiper : MonoBehaviour
         float dragDelta = eventData.position.x - beginDragPosition.x;
 
         // Determina la nueva página según la dirección y distancia del drag
-        if (Mathf.Abs(sr.horizontalNormalizedPosition * (maxPage - 1) - (currentPage - 1)) >= 0.35f)
+        if (Mathf.Abs(sr.horizontalNormalizedPosition * (maxPage - minPage) - (currentPage - minPage)) >= 0.35f)
         {
             if (dragDelta < 0 && currentPage < maxPage)
             {
@@ -180,7 +180,7 @@ public class PageSwiper : MonoBehaviour
     private void UpdateIndicatorPosition(float position)
     {
         // Convertimos la posición normalizada a páginas totales
-        float fractionalIndex = position * (maxPage - 1);
+        float fractionalIndex = position * (maxPage - minPage);
 
         // Establecemos los índices de las páginas
         int pageA = Mathf.Clamp(Mathf.FloorToInt(fractionalIndex), 0, maxPage - 2);
