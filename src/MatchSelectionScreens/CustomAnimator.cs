@@ -99,8 +99,9 @@ public class CustomAnimator : MonoBehaviour
             }
         }
 
+        int elapsedFrames = (int)(frameTimer / frameDuration);
         // Sin loop, al terminar se queda en el último frame
-        frame = currentAnimation.initialFrame + (currentAnimation.loop ? (int)(frameTimer / frameDuration) % currentAnimation.duration : Mathf.Min((int)(frameTimer / frameDuration), currentAnimation.duration - 1));
+        frame = currentAnimation.initialFrame + (currentAnimation.loop ? elapsedFrames % currentAnimation.duration : Mathf.Min(elapsedFrames, currentAnimation.duration - 1));
 
         if (currentAnimation.loop)
         {
